@@ -1,0 +1,17 @@
+using pelvivio.Core;
+
+namespace Game.UI
+{
+    public class UIStateNone : UIState
+    {
+        public override void Enter()
+        {
+
+        }
+
+        public override void Exit()
+        {
+
+        }
+    }
+}
