@@ -60,6 +60,11 @@ namespace PelviVio.Core.Extensions
             return UnityEngine.Object.FindObjectOfType(type);
         }
 
+        public static T FindObjectOfType<T>() where T : UnityEngine.Object
+        {
+            return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+        }
+
         public static UnityEngine.Object[] FindObjectsOfType(Type type)
         {
             return UnityEngine.Object.FindObjectsOfType(type);

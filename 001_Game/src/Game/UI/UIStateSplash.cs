@@ -25,7 +25,7 @@ namespace Game.UI
     private void GameUIEventsOnNextClicked( object sender, EventArgs eventArgs )
     {
       // The default of false means a fresh install, or cleared data, always shows the terms.
-      bool agreedToTerms = Data.GetBool("agreed_to_terms", false);
+      bool agreedToTerms = PelviVio.Data.Data.GetBool("agreed_to_terms", false);
       GameUIState.SetStateMain(agreedToTerms ? UIStatesMain.Home : UIStatesMain.TermsAndConditions);
     }
   }

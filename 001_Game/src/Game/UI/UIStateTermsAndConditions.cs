@@ -24,7 +24,7 @@ namespace Game.UI
     private void GameUIEventsOnAgreeClicked( object sender, EventArgs eventArgs )
     {
       // The agreement is saved before leaving, so the splash screen skips the terms from then on.
-      Data.SetBool("agreed_to_terms", true);
+      PelviVio.Data.Data.SetBool("agreed_to_terms", true);
       GameUIState.SetStateMain(UIStatesMain.Home);
     }
 

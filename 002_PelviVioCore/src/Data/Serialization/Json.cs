@@ -164,7 +164,13 @@ namespace PelviVio.Core.Data.Serialization
 			return str.ToString();
 		}
 
-		private static object ObjectFromElement(JsonElement elt)
+		// An object's form is a Dictionary, which callers hand on as IDictionary<string, object>.
+		public static Dictionary<string, object> ObjectFromElement(PelviVio.JsonObject obj)
+		{
+			return (Dictionary<string, object>)ObjectFromElement((JsonElement)obj);
+		}
+
+		public static object ObjectFromElement(JsonElement elt)
 		{
 			if(elt is JsonPrimitive)
 			{
@@ -179,9 +185,9 @@ namespace PelviVio.Core.Data.Serialization
 
 				return objs;
 			}
-			else if(elt is JsonObject)
+			else if(elt is PelviVio.JsonObject)
 			{
-				JsonObject obj = elt.AsJsonObject();
+				PelviVio.JsonObject obj = elt.AsJsonObject();
 
 				Dictionary<string, object> objs = new Dictionary<string, object>(obj.Count);
 				// Dictionary.Add throws if the element yields a duplicate key.
@@ -197,11 +203,11 @@ namespace PelviVio.Core.Data.Serialization
 			}
 		}
 
-		private static JsonElement ElementFromObject(object obj)
+		public static JsonElement ElementFromObject(object obj)
 		{
 			if(obj is Dictionary<string, object>)
 			{
-				JsonObject objElt = new JsonObject();
+				PelviVio.JsonObject objElt = new PelviVio.JsonObject();
 
 				foreach(KeyValuePair<string, object> p in obj as Dictionary<string, object>)
 				{

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using UnityEngine;
+using Object = System.Object;
 
 namespace PelviVio.Data.Serialization
 {
