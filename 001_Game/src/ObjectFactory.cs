@@ -558,9 +558,9 @@ public class ObjectFactory : MonoBehaviour
         }
 
         // Alert our instance's GameObject that we've spawned, if necessary.
-        if( instance.prototype.spawnMessage != string.Empty )
+        if( !string.IsNullOrEmpty( instance.prototype.spawnMessage ) )
         {
-            // BroadcastMessage requires a receiver, so a null or mismatched spawnMessage raises a
+            // BroadcastMessage requires a receiver, so a mismatched spawnMessage raises a
             // Unity error.
             instance.gameObject.BroadcastMessage( instance.prototype.spawnMessage );
         }
@@ -597,7 +597,7 @@ public class ObjectFactory : MonoBehaviour
         instance.gameObject.SetActive(true);
 
         // Alert our instance's GameObject that we've spawned, if necessary.
-        if( instance.prototype.spawnMessage != string.Empty )
+        if( !string.IsNullOrEmpty( instance.prototype.spawnMessage ) )
         {
             instance.gameObject.BroadcastMessage( instance.prototype.spawnMessage );
         }
@@ -662,7 +662,7 @@ public class ObjectFactory : MonoBehaviour
         instance.gameObject.SetActive(true);
 
         // Alert our instance's GameObject that we've spawned, if necessary.
-        if( instance.prototype.spawnMessage != string.Empty )
+        if( !string.IsNullOrEmpty( instance.prototype.spawnMessage ) )
         {
             instance.gameObject.BroadcastMessage( instance.prototype.spawnMessage );
         }
@@ -695,7 +695,7 @@ public class ObjectFactory : MonoBehaviour
         instance.gameObject.SetActive(true);
 
         // Alert our instance's GameObject that we've spawned, if necessary.
-        if( instance.prototype.spawnMessage != string.Empty )
+        if( !string.IsNullOrEmpty( instance.prototype.spawnMessage ) )
         {
             instance.gameObject.BroadcastMessage( instance.prototype.spawnMessage );
         }
@@ -731,7 +731,7 @@ public class ObjectFactory : MonoBehaviour
         instance.gameObject.SetActive(true);
 
         // Alert our instance's GameObject that we've spawned, if necessary.
-        if( instance.prototype.spawnMessage != string.Empty )
+        if( !string.IsNullOrEmpty( instance.prototype.spawnMessage ) )
         {
             instance.gameObject.BroadcastMessage( instance.prototype.spawnMessage );
         }
@@ -765,7 +765,7 @@ public class ObjectFactory : MonoBehaviour
         instance.gameObject.SetActive(true);
 
         // Alert our instance's GameObject that we've spawned, if necessary.
-        if( instance.prototype.spawnMessage != string.Empty )
+        if( !string.IsNullOrEmpty( instance.prototype.spawnMessage ) )
         {
             instance.gameObject.BroadcastMessage( instance.prototype.spawnMessage );
         }
