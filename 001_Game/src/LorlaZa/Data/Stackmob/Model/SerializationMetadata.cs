@@ -24,6 +24,8 @@ namespace LorlaZa.Data.Stackmob.Model
 		//OBJECT ARRAY
 		ObjectArray,
 		// MODEL ARRAY
-		ModelArray
+		ModelArray,
+		// IGNORE
+		Ignore
 	}
 }

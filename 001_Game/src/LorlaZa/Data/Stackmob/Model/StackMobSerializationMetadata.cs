@@ -63,7 +63,7 @@ namespace LorlaZa.Data.Stackmob.Model
                 var baseClassFields = parentClass.IsAssignableFrom(typeof(StackMobModel));
                 if (baseClassFields) continue; // do not include metadata about base class fields
 
-                var fields = parentClass.GetFields(BindingFlags.DeclaredOnly);
+                var fields = parentClass.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 foreach (var f in fields)
                 {
                     // Add throws on a duplicate name, for example when a derived class declares a
@@ -92,10 +92,10 @@ namespace LorlaZa.Data.Stackmob.Model
             return SerializationMetadata.Object;
         }
 
-        private static bool IsArray(object aClass)
+        private static bool IsArray(Type aClass)
         {
-            return aClass.GetType().IsArray ||
-                typeof(ICollection<>).IsInstanceOfType(aClass);
+            return aClass.IsArray ||
+                Array.Exists(aClass.GetInterfaces(), i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>));
         }
 
         /// <summary>
@@ -106,9 +106,9 @@ namespace LorlaZa.Data.Stackmob.Model
             if (field.FieldType.IsArray) return field.FieldType.GetElementType();
             var genericType = field.FieldType.GetGenericTypeDefinition();
             if (genericType != null &&
-                genericType.IsInstanceOfType(typeof(ICollection<>)))
+                IsArray(field.FieldType))
             {
-                var genericArgumentType = genericType.GetElementType();
+                var genericArgumentType = field.FieldType.GetGenericArguments()[0];
                 if (genericArgumentType != null)
                 {
                     if (genericArgumentType.IsInstanceOfType(typeof(ICollection<>)))
@@ -127,9 +127,9 @@ namespace LorlaZa.Data.Stackmob.Model
             return classType.IsPrimitive || classType == typeof(string);
         }
 
-        private static bool IsModel(object aClass)
+        private static bool IsModel(Type aClass)
         {
-            return aClass is StackMobModel;
+            return typeof(StackMobModel).IsAssignableFrom(aClass);
         }
     }
 }
