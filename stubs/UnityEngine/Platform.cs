@@ -65,7 +65,7 @@ namespace UnityEngine
         /// <summary>The device answers a couple of frames after Start.</summary>
         internal void Tick()
         {
-            if (status != LocationServiceStatus.Initializing || ++framesSinceStart < 3) return;
+            if (status != LocationServiceStatus.Initializing || StandInEngine.LocationHangs || ++framesSinceStart < 3) return;
             status = StandInEngine.LocationEnabledByUser && !StandInEngine.LocationFails
                 ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
         }

@@ -14,6 +14,7 @@ namespace UnityEngine
 
         public static bool LocationEnabledByUser = true;
         public static bool LocationFails;
+        public static bool LocationHangs;   // the device never answers: the service stays Initializing
         public static int ScreenWidth = 640, ScreenHeight = 960;
         public static string DeviceId = "device-0001";
         public static bool Quiet;
@@ -102,6 +103,7 @@ namespace UnityEngine
             Input.locationService = new LocationService();
             LocationEnabledByUser = true;
             LocationFails = false;
+            LocationHangs = false;
             Time.now = 0f; Time.delta = 0f; Time.frames = 0; Time.captureFramerate = 0;
             Random.rng = new System.Random(0);
         }

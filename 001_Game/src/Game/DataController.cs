@@ -246,7 +246,7 @@ namespace Game {
 		/// <param name="from">From.</param>
 		/// <param name="message">Message.</param>
 		/// <param name="callback">Callback.</param>
-		public static Coroutine SendMail(string to, string subject, string from, string message, Action callback) {
+		public static Coroutine SendMail(string to, string subject, string from, string message, Action callback = null) {
 			Instance._lastAction = () => { return SendMail (to, subject, from, message, callback); };
 			return Instance.StartCoroutine(Instance.DoSendMail(to, subject, from, message, callback));
 		}
@@ -261,6 +261,7 @@ namespace Game {
 		private IEnumerator DoRedeemPrize(string spinID, Action<SpinRecord> callback) {
 			Game.UI.Elements.LoadingThrobber.LoadingText = "Reedeming prize...";
 			Game.UI.GameUIState.SetStateLoading(true);
+			LastError = string.Empty;
 
 			// When the connection debug option is enabled and set to false, no request is sent and
 			// the callback gets null, so callers must handle a null record.
@@ -305,6 +306,7 @@ namespace Game {
 				spinRecord = SpinRecord.AddSpinData(resultObject["spin"].AsJsonObject());
 			} else {
 				Debug.Log("RedeemPrize faulted!");
+				LastError = t.Exception.GetBaseException().Message;
 			}
 
 			Game.UI.GameUIState.SetStateLoading(false);

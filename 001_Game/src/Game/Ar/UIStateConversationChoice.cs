@@ -151,9 +151,9 @@ namespace Game.Ar
 			}
 			else
 			{
-				// Only when every gate passes does the devil choice lead to AskCharacter, unless
+				// Only when every gate passes does the devil choice lead to ShareDevil, unless
 				// the interaction is on cooldown.
-				GameUIState.SetStateMain(ConversationController.CurrentInteraction.IsOnCooldown ? UIStatesMain.Cooldown : UIStatesMain.AskCharacter);
+				GameUIState.SetStateMain(ConversationController.CurrentInteraction.IsOnCooldown ? UIStatesMain.Cooldown : UIStatesMain.ShareDevil);
 			}
 		}
 
@@ -178,8 +178,8 @@ namespace Game.Ar
 			}
 			else
 			{
-				// The angel choice leads to AskHotel where the devil choice leads to AskCharacter.
-				GameUIState.SetStateMain(ConversationController.CurrentInteraction.IsOnCooldown ? UIStatesMain.Cooldown : UIStatesMain.AskHotel);
+				// The angel choice leads to ShareAngel where the devil choice leads to ShareDevil.
+				GameUIState.SetStateMain(ConversationController.CurrentInteraction.IsOnCooldown ? UIStatesMain.Cooldown : UIStatesMain.ShareAngel);
 			}
 		}
 	}

@@ -53,7 +53,7 @@ namespace Game.UI
 			}
 			else
 			{
-				GameUIState.SetStateMain(Ar.UIStateConversationChoice.LastConversationChoice == CharacterType.Angel ? UIStatesMain.AskHotel : UIStatesMain.AskCharacter);
+				GameUIState.SetStateMain(Ar.UIStateConversationChoice.LastConversationChoice == CharacterType.Angel ? UIStatesMain.ShareAngel : UIStatesMain.ShareDevil);
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace Game.UI
 				}
 				else
 				{
-					GameUIState.SetStateMain(Ar.UIStateConversationChoice.LastConversationChoice == CharacterType.Angel ? UIStatesMain.AskHotel : UIStatesMain.AskCharacter);
+					GameUIState.SetStateMain(Ar.UIStateConversationChoice.LastConversationChoice == CharacterType.Angel ? UIStatesMain.ShareAngel : UIStatesMain.ShareDevil);
 				}
 			}
 		}

@@ -30,6 +30,7 @@ namespace Game.UI
         {
             if(!LocationController.IsEnabled || !LocationController.IsActive)
             {
+                UIStateErrorGpsSpin.RetryAction = RetryAction;
                 GameUIState.SetStateError(UIStatesError.GpsSpin);
                 return;
             }

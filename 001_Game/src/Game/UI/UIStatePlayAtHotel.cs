@@ -46,7 +46,7 @@ namespace Game.UI
                 return;
             }
 
-            GameUIState.SetStateMain((UIStateConversationChoice.LastConversationChoice == CharacterType.Angel) ? UIStatesMain.ConversationAngel : UIStatesMain.ConversationDevil);
+            GameUIState.SetStateMain((UIStateConversationChoice.LastConversationChoice == CharacterType.Angel) ? UIStatesMain.ShareAngel : UIStatesMain.ShareDevil);
         }
 
         private void GameUIEventsOnMainMenuClicked(object sender, EventArgs eventArgs)

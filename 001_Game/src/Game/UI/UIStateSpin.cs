@@ -40,8 +40,8 @@ namespace Game.UI
 
     private void GameUIEventsOnBackClicked( object sender, EventArgs eventArgs )
     {
-      // Back goes to RedeemEnjoy when the spin was reached from Redeem, and to WinIdle otherwise.
-      GameUIState.SetStateMain(_previousMain == UIStatesMain.Redeem ? UIStatesMain.RedeemEnjoy : UIStatesMain.WinIdle);
+      // Back goes to Redeem when the spin was reached from Redeem, and to WinIdle otherwise.
+      GameUIState.SetStateMain(_previousMain == UIStatesMain.Redeem ? UIStatesMain.Redeem : UIStatesMain.WinIdle);
     }
 
     private void WheelOnSpinBegun()
@@ -65,7 +65,7 @@ namespace Game.UI
         WinWindow.PrizeInfoRecord = prize;
         // Only the prize name "unlucky", in any letter case, is a loss; every other name counts as
         // a win.
-        GameUIState.SetStateMain(prize.name.ToLower() == "unlucky" ? UIStatesMain.SpinUnlucky : UIStatesMain.SpinWin);
+        GameUIState.SetStateMain(prize.name.ToLower() == "unlucky" ? UIStatesMain.Lose : UIStatesMain.Win);
       }
     }
   }

@@ -1,0 +1,30 @@
+// Stand-in for the Twitter service: log-in and posting (tweets) with text, link and picture.
+using System;
+
+namespace Social
+{
+    public static class Twitter
+    {
+        internal static readonly SocialNetwork Network = new SocialNetwork("Twitter");
+
+        public static bool IsLoggedIn
+        {
+            get { return Network.LoggedIn; }
+        }
+
+        public static void Login(Action<bool> done)
+        {
+            Network.Login(done);
+        }
+
+        public static void Logout()
+        {
+            Network.LoggedIn = false;
+        }
+
+        public static void Post(string text, string link, string imagePath, Action<bool> done)
+        {
+            Network.Post(text, link, imagePath, done);
+        }
+    }
+}
