@@ -46,7 +46,9 @@ namespace StackMob
             {
                 HttpListenerContext context;
                 try { context = listener.GetContext(); }
-                catch (Exception) when (!listener.IsListening) { return; }
+                catch (HttpListenerException) { return; }
+                catch (ObjectDisposedException) { return; }
+                catch (InvalidOperationException) { return; }
 
                 string body;
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
