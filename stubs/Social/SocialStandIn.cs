@@ -27,16 +27,19 @@ namespace Social
             RefuseLogin = false;
             FailPosts = false;
             Posts.Clear();
-            Facebook.Network.LoggedIn = false;
-            Twitter.Network.LoggedIn = false;
+            SocialNetwork.Facebook.IsLoggedIn = false;
+            SocialNetwork.Twitter.IsLoggedIn = false;
         }
     }
 
-    // One network's account on this device.
-    sealed class SocialNetwork
+    // One network's account on this device: log-in and posting with text, link and picture.
+    public sealed class SocialNetwork
     {
+        public static readonly SocialNetwork Facebook = new SocialNetwork("Facebook");
+        public static readonly SocialNetwork Twitter = new SocialNetwork("Twitter");
+
         readonly string mName;
-        public bool LoggedIn;
+        public bool IsLoggedIn { get; internal set; }
 
         public SocialNetwork(string name)
         {
@@ -45,8 +48,8 @@ namespace Social
 
         public void Login(Action<bool> done)
         {
-            LoggedIn = !SocialStandIn.RefuseLogin;
-            done?.Invoke(LoggedIn);
+            IsLoggedIn = !SocialStandIn.RefuseLogin;
+            done?.Invoke(IsLoggedIn);
         }
 
         public void Post(string text, string link, string imagePath, Action<bool> done)

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Game.Data;
+using Social;
 
 namespace Game
 {
@@ -23,10 +24,10 @@ namespace Game
 
         static SocialController _Instance;
 
-        public static bool IsLoggedIntoFacebook { get { return Social.Facebook.IsLoggedIn; } }
+        public static bool IsLoggedIntoFacebook { get { return SocialNetwork.Facebook.IsLoggedIn; } }
         // The Facebook log-in asks for publishing, so a session always has the permission.
-        public static bool HasFacebookPermissions { get { return Social.Facebook.IsLoggedIn; } }
-        public static bool IsLoggedIntoTwitter { get { return Social.Twitter.IsLoggedIn; } }
+        public static bool HasFacebookPermissions { get { return SocialNetwork.Facebook.IsLoggedIn; } }
+        public static bool IsLoggedIntoTwitter { get { return SocialNetwork.Twitter.IsLoggedIn; } }
 
         public static string FacebookBitlyLink { get { return Config(_Instance.m_FacebookBitlyLinkKey); } }
         public static string FacebookBitlyLinkName { get { return Config(_Instance.m_FacebookBitlyLinkNameKey); } }
@@ -58,12 +59,12 @@ namespace Game
 
         public static void LoginFacebook(Action<bool> done)
         {
-            Social.Facebook.Login(done);
+            SocialNetwork.Facebook.Login(done);
         }
 
         public static void LoginTwitter(Action<bool> done)
         {
-            Social.Twitter.Login(done);
+            SocialNetwork.Twitter.Login(done);
         }
 
         /// <summary>
@@ -72,22 +73,22 @@ namespace Game
         /// </summary>
         public static void PostFacebook(string message, string link, string linkName, Action<bool> done)
         {
-            Social.Facebook.Post(message, link, null, done);
+            SocialNetwork.Facebook.Post(message, link, null, done);
         }
 
         public static void PostFacebook(string message, string imagePath, Action<bool> done)
         {
-            Social.Facebook.Post(message, null, imagePath, done);
+            SocialNetwork.Facebook.Post(message, null, imagePath, done);
         }
 
         public static void PostTwitter(string status, Action<bool> done)
         {
-            Social.Twitter.Post(status, null, null, done);
+            SocialNetwork.Twitter.Post(status, null, null, done);
         }
 
         public static void PostTwitter(string status, string imagePath, Action<bool> done)
         {
-            Social.Twitter.Post(status, null, imagePath, done);
+            SocialNetwork.Twitter.Post(status, null, imagePath, done);
         }
     }
 }
