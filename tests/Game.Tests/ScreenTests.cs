@@ -199,6 +199,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_spin_retried_through_the_gps_and_location_errors_spins_at_the_hotel()
+        {
+            var t = TestScene.Start().ToChoice().Do("tap AngelChoice", "tap Twitter", "tap Tweet",
+                                                     "tap Debug", "tap Enabled#7", "tap Value#7", "tap Debug", "at 0 0", "tap Spin");
+            Assert.Equal(UIStatesError.GpsRedeem, t.Error);
+
+            t.Do("tap Retry");
+            Assert.Equal(UIStatesError.Location, t.Error);
+
+            t.Do("tap Debug", "tap Enabled#7", "tap Debug", t.AtHotel, "tap Retry");
+            Assert.Equal(UIStatesError.None, t.Error);
+            Assert.Equal(UIStatesMain.Spin, t.Main);
+        }
+
+        [Fact]
         public async Task Migration_moves_the_stackmob_spins_into_parse_with_parse_ids()
         {
             TestScene.Start("migration").Do("key S", "key P");

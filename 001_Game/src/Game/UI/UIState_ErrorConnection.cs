@@ -83,6 +83,7 @@ namespace Game.UI
 
 			if (!LocationController.IsAtHotel)
 			{
+				UIStateErrorLocation.RetryAction = RetryAction;
 				GameUIState.SetStateError(UIStatesError.Location);
 			}
 			else
@@ -100,6 +101,7 @@ namespace Game.UI
 			// only a successful start away from the hotel keeps the location error.
 			if (success && !LocationController.IsAtHotel)
 			{
+				UIStateErrorLocation.RetryAction = RetryAction;
 				GameUIState.SetStateError(UIStatesError.Location);
 			}
 			else
