@@ -64,6 +64,10 @@ namespace Game.Tests
             Assert.Equal("say \"hi\" \\ bye", element.AsJsonObject()["name"].AsString());
             Assert.Equal(text, Json.SerializeFromElement(element));
             Assert.Equal(text, element.ToString());
+            var drink = new PelviVio.Core.Data.Serialization.JsonObject { { "ice", 2 }, { "glass", "flute" } };
+            Assert.Equal("{\"ice\":2,\"glass\":\"flute\"}", drink.ToString());
+            var order = new JsonObject { { "order", new PelviVio.Data.Serialization.JsonObject { { "ice", 2 } } } };
+            Assert.Equal("{\"order\":{\"ice\":2}}", order.ToString());
             Assert.Equal(string.Join(Environment.NewLine, "{", "   \"a\": [", "      1,", "      2", "   ],", "   \"b\": \"x,y\"", "}"),
                 Json.Format("{\"a\":[1,2],\"b\":\"x,y\"}"));
         }

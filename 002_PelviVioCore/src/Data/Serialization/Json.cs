@@ -185,9 +185,9 @@ namespace PelviVio.Core.Data.Serialization
 
 				return objs;
 			}
-			else if(elt is PelviVio.JsonObject)
+			else if(elt is IDictionary<string, JsonElement>)
 			{
-				PelviVio.JsonObject obj = elt.AsJsonObject();
+				IDictionary<string, JsonElement> obj = (IDictionary<string, JsonElement>)elt;
 
 				Dictionary<string, object> objs = new Dictionary<string, object>(obj.Count);
 				// Dictionary.Add throws if the element yields a duplicate key.
