@@ -10,6 +10,7 @@ namespace Social
         public string Network;
         public string Text;
         public string Link;
+        public string LinkName;
         public string ImagePath;
     }
 
@@ -32,7 +33,7 @@ namespace Social
         }
     }
 
-    // One network's account on this device: log-in and posting with text, link and picture.
+    // One network's account on this device: log-in and posting with text, link (and its name) and picture.
     public sealed class SocialNetwork
     {
         public static readonly SocialNetwork Facebook = new SocialNetwork("Facebook");
@@ -52,7 +53,7 @@ namespace Social
             done?.Invoke(IsLoggedIn);
         }
 
-        public void Post(string text, string link, string imagePath, Action<bool> done)
+        public void Post(string text, string link, string linkName, string imagePath, Action<bool> done)
         {
             if (SocialStandIn.FailPosts)
             {
@@ -60,8 +61,8 @@ namespace Social
                 done?.Invoke(false);
                 return;
             }
-            SocialStandIn.Posts.Add(new SocialPost { Network = mName, Text = text, Link = link, ImagePath = imagePath });
-            Console.WriteLine(mName + " post: \"" + text + "\" link=" + link + " image=" + imagePath);
+            SocialStandIn.Posts.Add(new SocialPost { Network = mName, Text = text, Link = link, LinkName = linkName, ImagePath = imagePath });
+            Console.WriteLine(mName + " post: \"" + text + "\" link=" + link + " name=\"" + linkName + "\" image=" + imagePath);
             done?.Invoke(true);
         }
     }

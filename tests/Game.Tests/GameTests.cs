@@ -237,7 +237,7 @@ namespace Game.Tests
             SocialController.PostTwitter("My card", "/cards/card.png", ok => Assert.True(ok));
             Assert.True(SocialController.IsLoggedIntoFacebook && SocialController.HasFacebookPermissions && SocialController.IsLoggedIntoTwitter);
             Assert.Equal(2, SocialStandIn.Posts.Count);
-            Assert.Equal(("Facebook", "https://hotel.example/play"), (SocialStandIn.Posts[0].Network, SocialStandIn.Posts[0].Link));
+            Assert.Equal(("Facebook", "https://hotel.example/play", "Play"), (SocialStandIn.Posts[0].Network, SocialStandIn.Posts[0].Link, SocialStandIn.Posts[0].LinkName));
             Assert.Equal(("Twitter", "/cards/card.png"), (SocialStandIn.Posts[1].Network, SocialStandIn.Posts[1].ImagePath));
         }
 

@@ -68,27 +68,26 @@ namespace Game
         }
 
         /// <summary>
-        /// Posts a message with a link. The network's post takes the link alone, so its name is
-        /// not sent.
+        /// Posts a message with a link and the link's name.
         /// </summary>
         public static void PostFacebook(string message, string link, string linkName, Action<bool> done)
         {
-            SocialNetwork.Facebook.Post(message, link, null, done);
+            SocialNetwork.Facebook.Post(message, link, linkName, null, done);
         }
 
         public static void PostFacebook(string message, string imagePath, Action<bool> done)
         {
-            SocialNetwork.Facebook.Post(message, null, imagePath, done);
+            SocialNetwork.Facebook.Post(message, null, null, imagePath, done);
         }
 
         public static void PostTwitter(string status, Action<bool> done)
         {
-            SocialNetwork.Twitter.Post(status, null, null, done);
+            SocialNetwork.Twitter.Post(status, null, null, null, done);
         }
 
         public static void PostTwitter(string status, string imagePath, Action<bool> done)
         {
-            SocialNetwork.Twitter.Post(status, null, imagePath, done);
+            SocialNetwork.Twitter.Post(status, null, null, imagePath, done);
         }
     }
 }
