@@ -45,10 +45,13 @@ public static class EtceteraAndroid
         Texture2D image = new Texture2D(2, 2);
         image.LoadImage(File.ReadAllBytes(path));
 
-        if (prompt == Prompt.Photo)
-            EtceteraAndroidManager.OnPhotoChooserSucceeded(path, image);
-        else
-            EtceteraAndroidManager.OnAlbumChooserSucceeded(path, image);
+        StandInEngine.Report(() =>
+        {
+            if (prompt == Prompt.Photo)
+                EtceteraAndroidManager.OnPhotoChooserSucceeded(path, image);
+            else
+                EtceteraAndroidManager.OnAlbumChooserSucceeded(path, image);
+        });
     }
 
     // The player backs out of the prompt.
@@ -56,10 +59,13 @@ public static class EtceteraAndroid
     {
         Prompt prompt = _prompt;
         _prompt = Prompt.None;
-        if (prompt == Prompt.Photo)
-            EtceteraAndroidManager.OnPhotoChooserCancelled();
-        else if (prompt == Prompt.Album)
-            EtceteraAndroidManager.OnAlbumChooserCancelled();
+        StandInEngine.Report(() =>
+        {
+            if (prompt == Prompt.Photo)
+                EtceteraAndroidManager.OnPhotoChooserCancelled();
+            else if (prompt == Prompt.Album)
+                EtceteraAndroidManager.OnAlbumChooserCancelled();
+        });
     }
 
     // The picture is kept at full size; the call is logged so a run shows it was asked for.

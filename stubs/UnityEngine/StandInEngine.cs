@@ -121,6 +121,16 @@ namespace UnityEngine
             Write("Exception: ", e.GetType().Name + ": " + e.Message + " " + frame);
         }
 
+        /// <summary>
+        /// A device's or plug-in's report to the game made outside the frame loop: as with a frame's
+        /// callbacks, an exception is logged and the session goes on.
+        /// </summary>
+        internal static void Report(Action callback)
+        {
+            try { callback(); }
+            catch (Exception e) { LogException(e); }
+        }
+
         internal static void ScheduleDestroy(Object obj, float at) { pendingDestroys.Add(new KeyValuePair<Object, float>(obj, at)); }
 
         internal static void DestroyNow(Object obj)

@@ -40,7 +40,10 @@ public abstract class TrackableBehaviour : MonoBehaviour
         mStatus = s;
         if (previous == s)
             return;
-        foreach (ITrackableEventHandler handler in mHandlers.ToArray())
-            handler.OnTrackableStateChanged(previous, s);
+        StandInEngine.Report(() =>
+        {
+            foreach (ITrackableEventHandler handler in mHandlers.ToArray())
+                handler.OnTrackableStateChanged(previous, s);
+        });
     }
 }
