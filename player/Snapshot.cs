@@ -17,6 +17,7 @@ namespace Player
         public List<string> Tappable = new List<string>();
         public Dictionary<string, string> Labels = new Dictionary<string, string>();
         public List<string> Debug = new List<string>();
+        public Dictionary<Animation, int> Played = new Dictionary<Animation, int>();
         public int Log;
         public HashSet<string> Files = new HashSet<string>();
 
@@ -41,6 +42,10 @@ namespace Player
                                          .Where(l => l != null && l.transform.parent.GetComponent<DebugOptionBehaviour>() == null)
                                          .GroupBy(l => Path(l.transform)))
                 s.Labels[group.Key] = string.Join(" | ", group.Select(l => l.text));
+
+            // What each character has played so far (its Animation's record).
+            foreach (var animation in StandInEngine.GameObjects.Select(go => go.GetComponent<Animation>()).Where(a => a != null))
+                s.Played[animation] = animation.StandInPlayed.Count;
 
             int row = 0;
             foreach (var option in visible.Select(go => go.GetComponent<DebugOptionBehaviour>()).Where(o => o != null))
@@ -114,6 +119,15 @@ namespace Player
                     if (before == null || label.Value.Length > 0)
                         o.WriteLine("label {0}: {1}", label.Key, label.Value);
             }
+            // What the characters on the coaster in view played (the others are not rendered).
+            if (before != null)
+                foreach (var played in Played.Where(p => p.Key.GetComponent<Renderer>().enabled))
+                {
+                    int was;
+                    before.Played.TryGetValue(played.Key, out was);
+                    if (played.Value > was)
+                        o.WriteLine("anim {0}: {1}", played.Key.name, string.Join(", ", played.Key.StandInPlayed.Skip(was).Take(played.Value - was)));
+                }
             if (before == null || !before.Debug.SequenceEqual(Debug))
                 foreach (var line in Debug)
                     o.WriteLine("debug option " + line);

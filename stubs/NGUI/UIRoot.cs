@@ -3,12 +3,11 @@ using UnityEngine;
 
 public class UIRoot : MonoBehaviour
 {
-    // False: the UI is laid out for manualHeight on every screen; true: it follows the screen's height.
-    public bool automatic = false;
+    // The UI is laid out for manualHeight on every screen.
     public int manualHeight = 720;
 
     public int activeHeight
     {
-        get { return automatic ? Screen.height : manualHeight; }
+        get { return manualHeight; }
     }
 }

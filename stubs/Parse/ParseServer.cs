@@ -31,8 +31,6 @@ namespace Parse
         /// <summary>Every mail send_mail accepted, as the line written to the outbox.</summary>
         public static readonly List<string> Mails = new List<string>();
 
-        public static string CurrentUserId { get { return ParseUser.CurrentUser == null ? null : ParseUser.CurrentUser.ObjectId; } }
-
         /// <summary>While true, replies wait; setting it back to false answers the waiting calls at once.</summary>
         public static bool HoldReplies
         {

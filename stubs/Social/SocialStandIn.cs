@@ -18,15 +18,12 @@ namespace Social
     {
         // Log-ins are refused while true.
         public static bool RefuseLogin;
-        // Posts fail while true.
-        public static bool FailPosts;
         public static List<SocialPost> Posts = new List<SocialPost>();
 
-        // No refusals, no failures, nothing posted, nobody logged in.
+        // No refusals, nothing posted, nobody logged in.
         public static void Reset()
         {
             RefuseLogin = false;
-            FailPosts = false;
             Posts.Clear();
             SocialNetwork.Facebook.IsLoggedIn = false;
             SocialNetwork.Twitter.IsLoggedIn = false;
@@ -55,12 +52,6 @@ namespace Social
 
         public void Post(string text, string link, string linkName, string imagePath, Action<bool> done)
         {
-            if (SocialStandIn.FailPosts)
-            {
-                Console.WriteLine(mName + " post failed: \"" + text + "\"");
-                done?.Invoke(false);
-                return;
-            }
             SocialStandIn.Posts.Add(new SocialPost { Network = mName, Text = text, Link = link, LinkName = linkName, ImagePath = imagePath });
             Console.WriteLine(mName + " post: \"" + text + "\" link=" + link + " name=\"" + linkName + "\" image=" + imagePath);
             done?.Invoke(true);

@@ -112,7 +112,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            StandInEngine.OpenedUrls.Add(url);
             Console.WriteLine("OpenURL " + url);
         }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
         public static int ScreenWidth = 640, ScreenHeight = 960;
         public static string DeviceId = "device-0001";
         public static bool Quiet;
-        public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<string> Log = new List<string>();
 
         internal static readonly List<GameObject> Live = new List<GameObject>();
@@ -95,7 +94,6 @@ namespace UnityEngine
             Coroutines.Clear();
             pendingDestroys.Clear();
             Resources.Clear();
-            OpenedUrls.Clear();
             Log.Clear();
             pressed.Clear();
             Input.down.Clear();

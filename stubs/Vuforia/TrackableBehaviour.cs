@@ -18,19 +18,9 @@ public abstract class TrackableBehaviour : MonoBehaviour
     [NonSerialized] Status mStatus = Status.UNKNOWN;
     [NonSerialized] List<ITrackableEventHandler> mHandlers = new List<ITrackableEventHandler>();
 
-    public Status CurrentStatus
-    {
-        get { return mStatus; }
-    }
-
     public void RegisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
     {
         mHandlers.Add(trackableEventHandler);
-    }
-
-    public bool UnregisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
-    {
-        return mHandlers.Remove(trackableEventHandler);
     }
 
     // The tracker's report: the trackable now has status s. Handlers hear (previous, new) when it changed.
