@@ -273,11 +273,11 @@ public class Eyeball : MonoBehaviour {
 			} else {
 				
 				// With no target the eye eases 80% of the way back to rest on each call.
-				transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, Vector3.zero, 0.8f);
+				transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.identity, 0.8f);
 				
 					if (eyeball.twitchEffect > 0.0f) {
 					Vector3 angles = transform.localEulerAngles;
-					angles = eyeball.twitchAngle;
+					angles += eyeball.twitchAngle;
 					transform.localEulerAngles = angles;
 				}
 				
@@ -288,10 +288,10 @@ public class Eyeball : MonoBehaviour {
 			if (eyeball.driftEffect > 0.0f) {
 				Vector3 driftAngles = transform.localEulerAngles;
 				
-				// PerlinNoise gives roughly 0..1, so each term is about 1..3 times driftEffect
-				// degrees, never centred on zero.
-				driftAngles.x += (Mathf.PerlinNoise(Time.time * eyeball.driftSpeed, eyeball.driftPhase) * 2.0f + 1.0f)  * eyeball.driftEffect;
-				driftAngles.y += (Mathf.PerlinNoise(eyeball.driftPhase, Time.time * eyeball.driftSpeed) * 2.0f + 1.0f) * eyeball.driftEffect;
+				// PerlinNoise gives roughly 0..1, so each term is about -1..1 times driftEffect
+				// degrees, centred on zero.
+				driftAngles.x += (Mathf.PerlinNoise(Time.time * eyeball.driftSpeed, eyeball.driftPhase) * 2.0f - 1.0f)  * eyeball.driftEffect;
+				driftAngles.y += (Mathf.PerlinNoise(eyeball.driftPhase, Time.time * eyeball.driftSpeed) * 2.0f - 1.0f) * eyeball.driftEffect;
 				
 				transform.localEulerAngles = driftAngles;
 			}

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Game.Data;
 using Game.Gui;
 using Game.Interaction;
 using Game.UI;
+using Newtonsoft.Json.Linq;
 using Parse;
 using Periscope;
 using Social;
@@ -56,16 +58,25 @@ namespace Game.Tests
         [Fact]
         public void IsAtHotel_uses_the_configured_hotels_and_distance()
         {
-            var t = TestScene.Start();
-            ServerConfig("location_cape_town_longitude", "18.43");   // 545 m east of the scene's point
-            ServerConfig("location_distance", "250");
-            t.Home("at -33.9229 18.43");   // 222 m from the configured hotel
-            Assert.True(LocationController.IsAtCapeTownHotel);
-            Assert.True(LocationController.IsAtHotel);
-            t.Do("at -33.9225 18.43");     // 267 m
-            Assert.False(LocationController.IsAtHotel);
-            t.Do("at -33.9249 18.4241");   // the scene's point
-            Assert.False(LocationController.IsAtHotel);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // '.' groups digits there
+            try
+            {
+                var t = TestScene.Start();
+                ServerConfig("location_cape_town_longitude", "18.43");   // 545 m east of the scene's point
+                ServerConfig("location_distance", "250");
+                t.Home("at -33.9229 18.43");   // 222 m from the configured hotel
+                Assert.True(LocationController.IsAtCapeTownHotel);
+                Assert.True(LocationController.IsAtHotel);
+                t.Do("at -33.9225 18.43");     // 267 m
+                Assert.False(LocationController.IsAtHotel);
+                t.Do("at -33.9249 18.4241");   // the scene's point
+                Assert.False(LocationController.IsAtHotel);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -110,6 +121,23 @@ namespace Game.Tests
             Assert.Contains(StandInEngine.Log, line => line.Contains("User already existed"));
             Assert.Equal(2, StandInEngine.Log.Count(line => line.Contains("Login complete")));
             Assert.True(DataController.User.LoggedIn);
+        }
+
+        [Theory]
+        [InlineData(null)]      // a broken user row: sign-up and log-in both fail on the server
+        [InlineData("other")]   // the device's user signed up with another password
+        public void A_failed_login_ends_on_the_connection_error_with_its_reason(string password)
+        {
+            var user = new JObject { { "objectId", "User000001" } };
+            if (password != null)
+            {
+                user["username"] = UserRecord.ConstructForDevice().username;
+                user["password"] = password;
+            }
+            var t = TestScene.Start(seed: d => d["User"] = new JArray(user)).Home();
+            Assert.Equal(UIStatesError.Connection, t.Error);
+            Assert.False(t.Shown("LoadingThrobber"));
+            Assert.NotEmpty(DataController.LastError);
         }
 
         [Fact]

@@ -116,6 +116,11 @@ namespace Game.Tests
 
             Assert.True(InteractionRecord.GetInteraction("pv-day").IsOnCooldown);
             Assert.False(InteractionRecord.GetInteraction("pv-night").IsOnCooldown);
+
+            // An update that moves an interaction to another marker takes it off the old one.
+            InteractionRecord.UpdateInteractionData(Rows(Interaction("pv-day", 9002, 360, 1080), Interaction("pv-noon", 9001, 720, 780)));
+            Assert.Equal("pv-day", InteractionRecord.GetInteraction(9002, new DateTime(2026, 12, 1, 12, 30, 0)).interaction_id);
+            Assert.Equal("pv-noon", InteractionRecord.GetInteraction(9001, new DateTime(2026, 12, 1, 12, 30, 0)).interaction_id);
         }
 
         [Fact]

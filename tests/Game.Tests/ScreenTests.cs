@@ -46,6 +46,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_conversation_begun_again_plays_each_items_emotion()
+        {
+            // The first item snaps the devil to Contrary; the second turns it back to Beckoning, the
+            // emotion it ended the last conversation on.
+            var t = TestScene.Start().ToChoice().Do("tap Back", "tap Play", "marker 0 lost", "marker 0 found");
+            var devil = t.Scene.Markers[0].GetComponentsInChildren<Animation>().Single(a => a.name == "Devil");
+            int played = devil.StandInPlayed.Count;
+
+            t.Do("tap Next");
+            Assert.Contains(devil.StandInPlayed.Skip(played), clip => clip.StartsWith("CrossFade DevilBeckoning"));
+        }
+
+        [Fact]
+        public void Leaving_the_choice_closes_the_coaster_switch_prompt()
+        {
+            var t = TestScene.Start().ToChoice().Do("marker 0 lost", "marker 1 found");
+            Assert.True(t.Shown("ConversationCancel"));
+
+            t.Do("tap AngelChoice");
+            Assert.Equal(UIStatesMain.ShareAngel, t.Main);
+            Assert.False(t.Shown("ConversationCancel"));
+        }
+
+        [Fact]
         public void Choice_gates_ask_for_gps_then_the_hotel_before_the_share()
         {
             var t = TestScene.Start().Do("gps off").ToChoice("at 0 0").Do("tap AngelChoice");
@@ -182,7 +206,7 @@ namespace Game.Tests
             Assert.Equal(UIStatesHelp.SearchPage2, t.Help);
             Assert.True(t.Shown("Searching"));
 
-            t.Do("tap BackModal", "tap Close");
+            t.Do("tap BackModal", "tap CloseModal");
             Assert.Equal(UIStatesHelp.None, t.Help);
             Assert.Equal(UIStatesMain.Search, t.Main);
         }
@@ -222,6 +246,11 @@ namespace Game.Tests
             Assert.Equal(3, spins.Count);
             Assert.All(spins, s => Assert.StartsWith("Int", s.Get<string>("interaction")));
             Assert.Contains(spins, s => s.Get<string>("prize_info") == "Pri0000002");
+
+            // With no interaction on Parse to match, nothing is saved and the failure is logged.
+            TestScene.Start("migration", d => d["Interaction"] = new Newtonsoft.Json.Linq.JArray()).Do("key S", "key P");
+            Assert.Single(await ParseObject.GetQuery("Spin").FindAsync());
+            Assert.Contains(StandInEngine.Log, line => line.StartsWith("Error: Spin migration failed"));
         }
 
         [Fact]

@@ -391,7 +391,8 @@ namespace Game {
 			while(!signupTask.IsCompleted) {
 				yield return null;
 			}
-			if(signupTask.Result.ContainsKey("code")) {
+			// A faulted sign-up goes on to the login, whose outcome the callback's caller reads.
+			if(!signupTask.IsFaulted && signupTask.Result.ContainsKey("code")) {
 				Debug.Log("signupTask.Result[\"code\"].GetType(): " + signupTask.Result["code"].GetType());
 				// The server returns numeric codes as long, so the cast fails for any other boxed
 				// type.
@@ -401,6 +402,7 @@ namespace Game {
 				if(code == 202) {
 					Debug.Log("User already existed");
 				} else {
+					Game.UI.GameUIState.SetStateLoading(false);
 					if(callback != null) {
 						callback();
 					}
@@ -426,10 +428,11 @@ namespace Game {
 				}
 				yield return null;
 			}
-			// The callback runs whether or not login succeeded; callers cannot tell the outcome
-			// from this callback.
+			// The callback runs whether or not login succeeded; callers read the outcome from
+			// User.LoggedIn, and a failed login's message is kept in LastError.
 			if(loginTask.IsFaulted) {
 				Debug.Log("Login faulted!");
+				LastError = loginTask.Exception.GetBaseException().Message;
 			} else {
 				Debug.Log("Login complete");
 			}
@@ -446,9 +449,7 @@ namespace Game {
 		}
 
 		private IEnumerator DoSendMail(string to, string subject, string from, string message, Action callback) {
-			// Only Enabled is checked here, so mail is skipped whenever the connection debug
-			// option is turned on, whatever its value.
-			if(m_DebugIsConnected.Enabled) {
+			if(m_DebugIsConnected.Enabled && !m_DebugIsConnected.Value) {
 				Game.UI.GameUIState.SetStateLoading(false);
 				if(callback != null) {
 					callback();
@@ -476,7 +477,12 @@ namespace Game {
 				}
 				yield return null;
 			}
-			Debug.Log("SendMail complete");
+			if(t.IsFaulted) {
+				Debug.Log("SendMail faulted!");
+				LastError = t.Exception.GetBaseException().Message;
+			} else {
+				Debug.Log("SendMail complete");
+			}
 
 			if(callback != null) {
 				callback();

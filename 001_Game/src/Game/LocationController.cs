@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -169,9 +170,10 @@ public class LocationController : MonoBehaviour
             {
                 float latitude,longitude;      
                 // Both latitude and longitude must parse, otherwise the serialized point is used.
-                // Config values go through float, so they keep about seven significant digits.
-                if(float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationJoburgLatitudeKey).value,out latitude)
-                   && float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationJoburgLongitudeKey).value,out longitude))
+                // Config values go through float, so they keep about seven significant digits; they
+                // are read with a '.' decimal point whatever the device's culture.
+                if(float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationJoburgLatitudeKey).value,NumberStyles.Float,CultureInfo.InvariantCulture,out latitude)
+                   && float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationJoburgLongitudeKey).value,NumberStyles.Float,CultureInfo.InvariantCulture,out longitude))
                     return new GeoPoint(latitude,longitude);
                 
                 return m_JalvalinHotelJoburg;   
@@ -183,8 +185,8 @@ public class LocationController : MonoBehaviour
             {
         
                 float latitude,longitude;       
-                if(float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationCapeTownLatitudeKey).value,out latitude)
-                   && float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationCapeTownLongitudeKey).value,out longitude))
+                if(float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationCapeTownLatitudeKey).value,NumberStyles.Float,CultureInfo.InvariantCulture,out latitude)
+                   && float.TryParse(ConfigRecord.GetConfig(Instance.m_LocationCapeTownLongitudeKey).value,NumberStyles.Float,CultureInfo.InvariantCulture,out longitude))
                     return new GeoPoint(latitude,longitude);
                 
                 return m_JalvalinHotelCapeTown;   
@@ -463,9 +465,12 @@ public class Migration : MonoBehaviour
 
 
         // Spins are rewritten only after all signups and both lookups finish, because the ids
-        // below come from those query results.
+        // below come from those query results. A failed lookup ends it here.
         Task.WhenAll(tasks).ContinueWith(t =>
         {
+            if (t.IsFaulted)
+                throw t.Exception;
+
             Debug.Log("Starting prize spins");
 
             foreach (var spin in _spinRecords)
@@ -494,6 +499,11 @@ public class Migration : MonoBehaviour
             spins.SaveAllAsync().Wait();
 
             Debug.Log("All Complete");
+        }).ContinueWith(t =>
+        {
+            // Whatever ended the migration before the save is logged, not lost with the task.
+            if (t.IsFaulted)
+                Debug.LogError("Spin migration failed: " + t.Exception.GetBaseException().Message);
         });
     }
 
@@ -689,14 +699,23 @@ namespace Game.Gui
             // tell camera to render a screenshot to a temp path
             Application.CaptureScreenshot(screenshotName);
 
-            // wait for file to be written to disk before continuing
-            while(!System.IO.File.Exists(path))
+            // wait for file to be written to disk before continuing, at most m_ScreenshotTimeout
+            // seconds
+            float waitTime = m_ScreenshotTimeout;
+            while(!System.IO.File.Exists(path) && waitTime > 0f)
+            {
                 yield return null;
+                waitTime -= Time.deltaTime;
+            }
 
             // Re-enable the UI
             UI.UIUtility.UIRoot.gameObject.SetActive(true);
             // Panels are rebuilt after reactivating the root so the UI draws again.
             UI.GameUIElements.RebuildPanels();
+
+            // No file in time: nothing is saved and no screenshot is reported.
+            if(!System.IO.File.Exists(path))
+                yield break;
             
             EtceteraAndroid.saveImageToGallery(path, screenshotName);
             
@@ -705,9 +724,9 @@ namespace Game.Gui
         }
         static string GetScreenshotName()
         {
-            // Second resolution with a 12-hour clock. For example 2:05:09 PM gives hh_mm_ss as
-            // 02_05_09, so two captures in the same second share a name.
-            return "FireAndIce_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".png";
+            // Second resolution with a 24-hour clock. For example 2:05:09 PM gives HH_mm_ss as
+            // 14_05_09, so two captures in the same second share a name.
+            return "FireAndIce_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".png";
         }
     }
 }

@@ -40,9 +40,9 @@ namespace Game.Ar
             Game.UI.GameUIEvents.NextClicked -= GameUIEventsOnNextClicked;
             Game.UI.GameUIEvents.BackConvoClicked -= GameUIEventsOnBackConvoClicked;
             ArTrackable.InstanceLost -= ArTrackableOnInstanceLost;
-            // The Yes/No handlers added in ArTrackableOnInstanceFound are not removed here. They
-            // are removed only by CloseConversationCancel.
             ArTrackable.InstanceFound -= ArTrackableOnInstanceFound;
+            // An open confirmation closes with the state, its Yes/No handlers removed.
+            CloseConversationCancel();
 
             GameUIContainers.ARMain.SetActive(false);
             GameUIContainers.Conversation.SetActive(false);

@@ -47,6 +47,7 @@ namespace Game.Ar
 			
 			ArTrackable.InstanceLost -= ArTrackableOnInstanceLost;
 			ArTrackable.InstanceFound -= ArTrackableOnInstanceFound;
+			CloseConversationCancel();
 
 			GameUIContainers.ARMain.SetActive(false);
 			GameUIContainers.ARChoice.SetActive(false);

@@ -103,6 +103,10 @@ namespace Game.Data
 			{
 				var obj = elem.AsJsonObject();
 				InteractionRecord interaction = Json.ParseFromElement<InteractionRecord>(obj);
+				// The old copy leaves its marker's list, in case the update moved it to another marker.
+				InteractionRecord previous;
+				if (_Interactions.TryGetValue(interaction.interaction_id, out previous))
+					_InteractionsByMarker[previous.frame_marker_index].Remove(previous);
 				_Interactions[interaction.interaction_id] = interaction;
 				List<InteractionRecord> set;
 				if (!_InteractionsByMarker.TryGetValue(interaction.frame_marker_index, out set))
@@ -144,7 +148,7 @@ namespace Game.Data
 				}
 				else // (end_time_of_day < start_time_of_day)
 				{
-					return !(timeOfDay < m.start_time_of_day && timeOfDay > m.end_time_of_day);
+					return !(timeOfDay < m.start_time_of_day && timeOfDay >= m.end_time_of_day);
 				}
 			});
 			

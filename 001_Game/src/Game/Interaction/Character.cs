@@ -66,9 +66,8 @@ namespace Game.Interaction
 
 		private void Awake()
 		{
-			// The list is picked by GameObject name, not by m_CharacterType, and any name other
-			// than "Angel" counts as a devil.
-			if (this.name == "Angel")
+			// The list is picked by m_CharacterType, whatever the GameObject is named.
+			if (m_CharacterType == CharacterType.Angel)
 			{
 				_Angels.Add(this);
 			}
@@ -135,14 +134,17 @@ namespace Game.Interaction
 		// Coroutines
 		public void SetEmotion(CharacterEmotion emotion, SpinDirection spinDirection, bool snap)
 		{
-			// Snapping stops any running spin and plays the clip at once, with no spin.
-			// StopCoroutine by name only stops coroutines that were started by name.
+			// Snapping stops any running spin and plays the clip at once, with no spin, and the
+			// emotion is current at once. StopCoroutine by name only stops coroutines that were
+			// started by name.
 			if (snap)
 			{
 				StopCoroutine("SetEmotionCoroutine");
 				StopCoroutine("TransitionEmotionAnimation");
 				_animation.Play(AnimationNames.GetAnimationName(emotion).name);
 				_emotionTransitionProgress = 1f;
+				CurrentEmotion = NextEmotion = emotion;
+				IsSwitchingEmotion = false;
 			}
 			else
 			{
@@ -158,6 +160,8 @@ namespace Game.Interaction
 			if (snap)
 			{
 				StopCoroutine("SetTargetCoroutine");
+				CurrentTarget = NextTarget = target;
+				IsSwitchingTarget = false;
 			}
 			else
 			{

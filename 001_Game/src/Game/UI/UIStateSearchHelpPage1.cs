@@ -9,7 +9,7 @@ namespace Game.UI
   {
     public override void Enter()
     {
-      GameUIEvents.CloseClicked += GameUIEventsOnCloseClicked;
+      GameUIEvents.CloseModalClicked += GameUIEventsOnCloseClicked;
       GameUIEvents.NextModalClicked += GameUIEventsOnNextClicked;
 
       GameUIContainers.SearchingTutorialPage1.SetActive(true);
@@ -17,7 +17,7 @@ namespace Game.UI
 
     public override void Exit()
     {
-      GameUIEvents.CloseClicked -= GameUIEventsOnCloseClicked;
+      GameUIEvents.CloseModalClicked -= GameUIEventsOnCloseClicked;
       GameUIEvents.NextModalClicked -= GameUIEventsOnNextClicked;
 
       GameUIContainers.SearchingTutorialPage1.SetActive(false);

@@ -138,7 +138,7 @@ namespace Game.UI.Elements
 					
 					// Pads the day but not the month. Day 3 of month 7 prints as 03/7 followed by
 					// the four-digit year.
-					m_LabelRedeemDate.text = spinRecord.RedeemTime.Date.ToString("dd/M/yyyy");
+					m_LabelRedeemDate.text = spinRecord.RedeemTime.Date.ToString("dd/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 	                break;
 			}
 

@@ -51,8 +51,8 @@ namespace Game.UI.Elements {
 			{
 				var colliderSize = boxCollider.size;
 				// Divides by the scale so the collider keeps the same height in world space. At
-				// scale 0.8 the local height is 300, and after scaling it is 240.
-				colliderSize.y = 240.0f * (1.0f / scale);
+				// scale 0.8 a height of 240 is 300 locally, and 240 again after scaling.
+				colliderSize.y = m_ColliderHeight * (1.0f / scale);
 				boxCollider.size = colliderSize;
 			}
 		}

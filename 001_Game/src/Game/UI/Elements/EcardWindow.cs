@@ -47,7 +47,7 @@ namespace Game.UI.Elements
         /// </summary>
         public static string GetEcardTexturePath()
         {
-            string fileName = "Ecard_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".png";
+            string fileName = "Ecard_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".png";
             Application.CaptureScreenshot(fileName);
             LastSavedPhotoPath = System.IO.Path.Combine(Application.persistentDataPath, fileName);
             return LastSavedPhotoPath;

@@ -328,10 +328,10 @@ namespace Game.UI.Elements
                 yield break;
             }
 
-            // Picks randomly among labels showing the prize name, ignoring case; at least one must
-            // match or indexing throws.
+            // Picks randomly among labels showing the prize name, ignoring case; with none showing
+            // it, the wheel stops at the first label's place.
             var unluckyLabels = _labels.Where(l => l.text.ToLower() == prizeInfo.name.ToLower()).ToList();
-            UILabel unluckyLabel = unluckyLabels[UnityEngine.Random.Range(0, unluckyLabels.Count())];
+            UILabel unluckyLabel = unluckyLabels.Count == 0 ? null : unluckyLabels[UnityEngine.Random.Range(0, unluckyLabels.Count())];
 
             float rotationIncrement = 360.0f / _labels.Count;
             for(int i = 0; i < _labels.Count; i++)
@@ -349,7 +349,7 @@ namespace Game.UI.Elements
             float decelerationDuration = m_SpinSpeed / m_AngleDeceleration;
             // Linear deceleration covers half of speed times duration, so braking starts that far
             // before the stop angle; 10 over 22.5 gives about 2.2 degrees.
-            float decelerationPoint = stopAngle + decelerationDuration * sign * 0.5f * m_SpinSpeed;
+            float decelerationPoint = stopAngle - decelerationDuration * sign * 0.5f * m_SpinSpeed;
 
             while(decelerationPoint >= 360.0f) { decelerationPoint -= 360.0f; }
 
