@@ -43,6 +43,14 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "enter Idle", "tick consumed=True", "exit Idle", "go", "enter Run", "exit Run", "back", "enter Idle" }, log);
             Assert.Equal("Go", EventSignal.Name(go));
+
+            // A throwing action drops its event and the one it posted: the next Post is handled.
+            int fail = EventSignal.Hash("Fail");
+            idle.CreateTransition(fail, () => { fsm.Post(back); throw new System.InvalidOperationException(); });
+            Assert.Throws<System.InvalidOperationException>(() => fsm.Post(fail));
+            fsm.Post(Fsm.Signal.Update);
+            Assert.Equal("tick consumed=True", log.Last());
+            Assert.Equal(9, log.Count);
         }
 
         [Fact]

@@ -37,11 +37,16 @@ namespace FsmFramework {
 		public void Post(FsmEvent hsmEvent) {
 			_eventQueue.Add(hsmEvent);
 			// Only the outermost Post drains the queue. A Post made from inside a handler is
-			// appended and handled afterwards, in order.
+			// appended and handled afterwards, in order. If a handler throws, the failed event and
+			// those it posted are dropped, so the next Post drains again.
 			if (_eventQueue[0] == hsmEvent) {
-				while(_eventQueue.Count > 0) {
-					HandleEvent(_eventQueue[0]);
-					_eventQueue.RemoveAt(0);
+				try {
+					while(_eventQueue.Count > 0) {
+						HandleEvent(_eventQueue[0]);
+						_eventQueue.RemoveAt(0);
+					}
+				} finally {
+					_eventQueue.Clear();
 				}
 			}
 		}
