@@ -361,8 +361,8 @@ public class ObjectFactory : MonoBehaviour
         // Get rid of null instances first
         pool[prototype.name].RemoveAll((ObjectFactoryInstance s) => s == null);
 
-        // Try to find a pooled instance first
-        instance = pool[prototype.name].Find(s => s.state == ObjectInstanceState.Pooled);
+        // Try to find a pooled instance of this prototype first
+        instance = pool[prototype.name].Find(s => s.state == ObjectInstanceState.Pooled && s.prototype == prototype);
 
         // We didn't find a pooled instance
         if (instance == null)
@@ -456,11 +456,12 @@ public class ObjectFactory : MonoBehaviour
         pres = new ObjectFactoryPrototype( prototypeGameObject ); 
 
         // instance here is the static factory field, so it must exist before the list is added to.
-        if (Validate() && instance.factoryPrototypes ==null)
+        if (!Validate()) return null;
+        if (instance.factoryPrototypes ==null)
         		instance.factoryPrototypes = new List<ObjectFactoryPrototype>();
         instance.factoryPrototypes.Add( pres );
-        // Add throws if a different prototype with the same name is already registered.
-        prototypes.Add( prototypeGameObject.name, pres );
+        // A different prototype with the same name is replaced, so the name spawns this one.
+        prototypes[ prototypeGameObject.name ] = pres;
 
         return SpawnBase( pres );
     }
@@ -789,6 +790,10 @@ public class ObjectFactory : MonoBehaviour
 
         if( pool.ContainsKey( prototypeName ) )
         {
+            // Destroyed entries are removed first so that reading .gameObject does not throw on
+            // them.
+            pool[ prototypeName ].RemoveAll( (ObjectFactoryInstance f) => f == null );
+
             foreach( ObjectFactoryInstance instance in pool[ prototypeName ] )
             {
                 Recycle( instance.gameObject );
@@ -1121,7 +1126,7 @@ public class ObjectFactory : MonoBehaviour
 
         yield return new WaitForSeconds( time );
 
-        if( timedRecyclers.ContainsKey( recycleObject ) && timedRecyclers[ recycleObject ] == recycleLicense )
+        if( recycleObject != null && timedRecyclers.ContainsKey( recycleObject ) && timedRecyclers[ recycleObject ] == recycleLicense )
         {
             // A red debug line is drawn from the origin to the object for three seconds; it only
             // shows in the editor.

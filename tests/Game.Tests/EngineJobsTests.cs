@@ -84,6 +84,11 @@ namespace Game.Tests
             Assert.True(second.activeSelf);
             StandInEngine.Run(0.2f);
             Assert.False(second.activeSelf);
+
+            // Another object named Coin takes the name over, and it is what is spawned.
+            var other = new GameObject("Coin");
+            var third = ObjectFactory.Spawn(other);
+            Assert.Same(other, third.GetComponent<ObjectFactoryInstance>().prototype.gameObject);
         }
 
         [Fact]
