@@ -361,13 +361,10 @@ public class RoundedBox : MonoBehaviour
 				colors[outerPoints[i]] = box.outerColor;
 			}
 
-			float radiusDifference = box.outerRadius - box.midRadius;
-
 			for(int i = 0; i < midPoints.Count; i++)
 			{
-				// Mid ring sits at outerRadius minus midRadius from the centre, 0.1 with the
-				// defaults.
-				points[midPoints[i]] = midVectors[i] * radiusDifference + basePosition;
+				// Mid ring sits at midRadius from the centre, 0.9 with the defaults.
+				points[midPoints[i]] = midVectors[i] * box.midRadius + basePosition;
 				colors[midPoints[i]] = box.innerColor;
 			}
 		}

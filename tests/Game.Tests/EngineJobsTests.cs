@@ -115,7 +115,7 @@ namespace Game.Tests
             Assert.NotSame(template, mesh);
             var v = mesh.vertices;
             Near(new Vector3(4.70711f, 2.70711f, 0), v[0]);   // outer: corner centre (4, 2) + radius 1
-            Near(new Vector3(4.07071f, 2.07071f, 0), v[1]);   // mid: 1 - 0.9 from the centre
+            Near(new Vector3(4.63640f, 2.63640f, 0), v[1]);   // mid: midRadius 0.9 from the centre
             Near(new Vector3(4, 2, 0), v[2]);                 // inner: on the centre
             Near(new Vector3(-4.70711f, 2.70711f, 0), v[3]);  // top-left corner
             Near(new Vector3(5, -7, 0), v[4]);                // tail: scaled, at the bottom-right edge
