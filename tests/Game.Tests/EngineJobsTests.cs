@@ -153,6 +153,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RetroInput_finds_no_spacing_change_when_two_fingers_pan_together()
+        {
+            StandInEngine.Reset();
+            var last = new[] { new Touch(0, new Vector2(100, 100), Vector2.zero, TouchPhase.Moved), new Touch(1, new Vector2(200, 100), Vector2.zero, TouchPhase.Moved) };
+            StandInEngine.SetTouches(new Touch(0, new Vector2(150, 150), new Vector2(50, 50), TouchPhase.Moved), new Touch(1, new Vector2(250, 150), new Vector2(50, 50), TouchPhase.Moved));
+
+            Assert.Equal(0f, PelviVio.Shared.RetroInput.DragSpacingDelta(new Vector2(150, 100), last), 4);
+            StandInEngine.SetTouches();
+        }
+
+        [Fact]
         public void RealTime_makes_its_object_on_first_use_and_follows_the_frames()
         {
             StandInEngine.Reset();

@@ -182,7 +182,7 @@ namespace PelviVio.Shared
 			for (int i = 0; i < currentSortedTouches.Count; i++)
 			{
 				averageA += Vector2.Distance(currentSortedTouches[i].position, currentDragPosition);
-				averageB += Vector2.Distance(lastSortedTouches[i].position, currentDragPosition);
+				averageB += Vector2.Distance(lastSortedTouches[i].position, lastDragPosition);
 			}
 			
 			averageA /= currentSortedTouches.Count;
