@@ -50,7 +50,10 @@ namespace Game.Tests
             public Prize best;
             private Prize[] others;
             private DateTime when;
+            public Names aliases;
         }
+
+        class Names : List<string> { }
 
         static void WithServer(Action test)
         {
@@ -118,6 +121,7 @@ namespace Game.Tests
             Assert.Equal(SerializationMetadata.Primitive, kind("name"));
             Assert.Equal(SerializationMetadata.PrimitiveArray, kind("counts"));
             Assert.Equal(SerializationMetadata.PrimitiveArray, kind("tags"));
+            Assert.Equal(SerializationMetadata.PrimitiveArray, kind("aliases"));  // a class deriving from List<string>
             Assert.Equal(SerializationMetadata.Model, kind("best"));
             Assert.Equal(SerializationMetadata.ModelArray, kind("others"));
             Assert.Equal(SerializationMetadata.Object, kind("when"));

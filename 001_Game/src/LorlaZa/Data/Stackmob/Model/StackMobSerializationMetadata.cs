@@ -104,11 +104,11 @@ namespace LorlaZa.Data.Stackmob.Model
         public static Type GetComponentClassType(FieldInfo field)
         {
             if (field.FieldType.IsArray) return field.FieldType.GetElementType();
-            var genericType = field.FieldType.GetGenericTypeDefinition();
-            if (genericType != null &&
-                IsArray(field.FieldType))
+            var genericType = Array.Find(field.FieldType.GetInterfaces(),
+                i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>));
+            if (genericType != null)
             {
-                var genericArgumentType = field.FieldType.GetGenericArguments()[0];
+                var genericArgumentType = genericType.GetGenericArguments()[0];
                 if (genericArgumentType != null)
                 {
                     if (genericArgumentType.IsInstanceOfType(typeof(ICollection<>)))
