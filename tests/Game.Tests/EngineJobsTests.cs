@@ -43,6 +43,14 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "enter Idle", "tick consumed=True", "exit Idle", "go", "enter Run", "exit Run", "back", "enter Idle" }, log);
             Assert.Equal("Go", EventSignal.Name(go));
+
+            // A throwing action drops its event and the one it posted: the next Post is handled.
+            int fail = EventSignal.Hash("Fail");
+            idle.CreateTransition(fail, () => { fsm.Post(back); throw new System.InvalidOperationException(); });
+            Assert.Throws<System.InvalidOperationException>(() => fsm.Post(fail));
+            fsm.Post(Fsm.Signal.Update);
+            Assert.Equal("tick consumed=True", log.Last());
+            Assert.Equal(9, log.Count);
         }
 
         [Fact]
@@ -76,6 +84,11 @@ namespace Game.Tests
             Assert.True(second.activeSelf);
             StandInEngine.Run(0.2f);
             Assert.False(second.activeSelf);
+
+            // Another object named Coin takes the name over, and it is what is spawned.
+            var other = new GameObject("Coin");
+            var third = ObjectFactory.Spawn(other);
+            Assert.Same(other, third.GetComponent<ObjectFactoryInstance>().prototype.gameObject);
         }
 
         [Fact]
@@ -102,7 +115,7 @@ namespace Game.Tests
             Assert.NotSame(template, mesh);
             var v = mesh.vertices;
             Near(new Vector3(4.70711f, 2.70711f, 0), v[0]);   // outer: corner centre (4, 2) + radius 1
-            Near(new Vector3(4.07071f, 2.07071f, 0), v[1]);   // mid: 1 - 0.9 from the centre
+            Near(new Vector3(4.63640f, 2.63640f, 0), v[1]);   // mid: midRadius 0.9 from the centre
             Near(new Vector3(4, 2, 0), v[2]);                 // inner: on the centre
             Near(new Vector3(-4.70711f, 2.70711f, 0), v[3]);  // top-left corner
             Near(new Vector3(5, -7, 0), v[4]);                // tail: scaled, at the bottom-right edge
@@ -137,6 +150,17 @@ namespace Game.Tests
             Assert.Equal(Color.black, mesh.colors[0]);
             Assert.Equal(Color.white, mesh.colors[3]);
             Assert.Equal(new Vector2(0.25f, 1), mesh.uv[3]);
+        }
+
+        [Fact]
+        public void RetroInput_finds_no_spacing_change_when_two_fingers_pan_together()
+        {
+            StandInEngine.Reset();
+            var last = new[] { new Touch(0, new Vector2(100, 100), Vector2.zero, TouchPhase.Moved), new Touch(1, new Vector2(200, 100), Vector2.zero, TouchPhase.Moved) };
+            StandInEngine.SetTouches(new Touch(0, new Vector2(150, 150), new Vector2(50, 50), TouchPhase.Moved), new Touch(1, new Vector2(250, 150), new Vector2(50, 50), TouchPhase.Moved));
+
+            Assert.Equal(0f, PelviVio.Shared.RetroInput.DragSpacingDelta(new Vector2(150, 100), last), 4);
+            StandInEngine.SetTouches();
         }
 
         [Fact]
