@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Game.Data;
@@ -68,8 +69,28 @@ namespace Game.Tests
             Assert.Equal("{\"ice\":2,\"glass\":\"flute\"}", drink.ToString());
             var order = new JsonObject { { "order", new PelviVio.Data.Serialization.JsonObject { { "ice", 2 } } } };
             Assert.Equal("{\"order\":{\"ice\":2}}", order.ToString());
+            order["none"] = null;
+            Assert.Equal("{\"order\":{\"ice\":2},\"none\":null}", order.DeepCopy().ToString());
+            Assert.True(drink.Equals(drink.DeepCopy()));
+            Assert.Equal(2.5f, Json.Deserialize<float>("2.5"));
             Assert.Equal(string.Join(Environment.NewLine, "{", "   \"a\": [", "      1,", "      2", "   ],", "   \"b\": \"x,y\"", "}"),
                 Json.Format("{\"a\":[1,2],\"b\":\"x,y\"}"));
+        }
+
+        [Fact]
+        public void JsonPrimitivesWriteEscapedTextAndInvariantNumbers()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var line = new PelviVio.Data.Serialization.JsonObject { { "say", "a \"b\"\n" }, { "ratio", 2.5f } };
+                Assert.Equal("{\"say\":\"a \\\"b\\\"\\n\",\"ratio\":2.5}", line.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 using UnityEngine;
@@ -58,9 +59,9 @@ namespace PelviVio {
                 return this._elements[key];
             }
             set {
-                // Replaces an existing entry instead of throwing, and stores the value as given,
-                // including null.
-                this._elements[key] = value;
+                // Replaces an existing entry instead of throwing; as in Add, null is stored as
+                // JsonNull.Instance.
+                this._elements[key] = value ?? JsonNull.Instance;
             }
         }
 
@@ -85,9 +86,8 @@ namespace PelviVio {
         }
 
         public void Add(KeyValuePair<string, JsonElement> item) {
-            // Unlike Add(string, JsonElement), a null value is stored as null rather than
-            // JsonNull.Instance.
-            this._elements.Add(item.Key, item.Value);
+            // As in Add(string, JsonElement), a null value is stored as JsonNull.Instance.
+            this._elements.Add(item.Key, item.Value ?? JsonNull.Instance);
         }
 
         public void Clear() {
@@ -115,7 +115,7 @@ namespace PelviVio {
         }
 
         public bool Remove(KeyValuePair<string, JsonElement> item) {
-            return this._elements.Remove(item.Key);
+            return this.Contains(item) && this._elements.Remove(item.Key);
         }
 
         public bool ContainsKey(string key) {
@@ -651,11 +651,13 @@ namespace PelviVio {
         }
 
         public override bool Equals(object obj) {
-            return obj == this || obj is JsonObject && ((JsonObject)obj)._elements.Equals(this._elements);
+            return obj == this || obj is JsonObject other && other._elements.Count == this._elements.Count &&
+                this._elements.All(p => other._elements.TryGetValue(p.Key, out JsonElement e) && object.Equals(e, p.Value));
         }
 
         public override int GetHashCode() {
-            return this._elements.GetHashCode();
+            // Keys alone, so objects that Equals matches hash alike.
+            return this._elements.Keys.Aggregate(this._elements.Count, (h, k) => h ^ k.GetHashCode());
         }
 
         public override string ToString() {
@@ -671,9 +673,8 @@ namespace PelviVio {
             // {"a":1,"b":2}. An empty object prints as {}.
             int l = 0;
             foreach (KeyValuePair<string, JsonElement> current in this._elements) {
-                builder.Append("\"");
-                builder.Append(current.Key);
-                builder.Append("\":");
+                builder.Append(Json.Serialize(current.Key));
+                builder.Append(":");
                 current.Value.Append(builder);
                 if (l != this._elements.Count - 1) {
                     builder.Append(",");

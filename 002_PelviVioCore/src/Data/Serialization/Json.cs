@@ -21,9 +21,10 @@ namespace PelviVio.Core.Data.Serialization
 				Debug.LogWarning("Attemping generic deserialize of type JsonElement. Did you mean to use DeserializeToElement?");
 			}
 			// IsAssignableFrom(typeof(IList)) holds for object, IList and the interfaces IList
-			// extends, so those go to the internal parser.
-			if(type.IsPrimitive || type == typeof(char) || type == typeof(string) || type.IsAssignableFrom(typeof(IList)))
-			{ // type is primitive or list of primitive and cannot be a class
+			// extends, so those go to the internal parser. Primitives and strings go to the
+			// serializer, which converts the parser's long or double to the type asked for.
+			if(type.IsAssignableFrom(typeof(IList)))
+			{ // type is object or a list interface, which the parser's values already are
 				return PelviVio.Core.Data.Serialization.Internal.Json.Deserialize(json);
 			}
 			else

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using PelviVio.Core.Data.Serialization;
 
 namespace PelviVio.Core.Data.Serialization
@@ -43,9 +44,9 @@ namespace PelviVio.Core.Data.Serialization
 
         public void Add(KeyValuePair<string, JsonElement> item)
         {
-            // Stores the element itself, not a copy. A key already present throws
-            // ArgumentException.
-            _elements.Add(item.Key, item.Value);
+            // Stores the element itself, not a copy, and null as JsonNull.Instance. A key already
+            // present throws ArgumentException.
+            _elements.Add(item.Key, item.Value ?? JsonNull.Instance);
         }
 
         public void Clear()
@@ -75,8 +76,8 @@ namespace PelviVio.Core.Data.Serialization
 
         public bool Remove(KeyValuePair<string, JsonElement> item)
         {
-            // Removes by key alone; the pair's value is not compared.
-            return _elements.Remove(item.Key);
+            // Removes the pair only when Contains matches it, key and element.
+            return Contains(item) && _elements.Remove(item.Key);
         }
 
         public ICollection<string> Keys { get { return _elements.Keys; } }
@@ -90,7 +91,7 @@ namespace PelviVio.Core.Data.Serialization
 
         public void Add(string key, JsonElement value)
         {
-            _elements.Add(key, value);
+            _elements.Add(key, value ?? JsonNull.Instance);
         }
 
         public void Add(string key, bool value)
@@ -133,9 +134,9 @@ namespace PelviVio.Core.Data.Serialization
         public JsonElement this[string key]
         {
             get { return _elements[key]; }
-            // Setting adds the key or replaces its value. Getting a missing key throws
-            // KeyNotFoundException.
-            set { _elements[key] = value; }
+            // Setting adds the key or replaces its value, null as JsonNull.Instance. Getting a
+            // missing key throws KeyNotFoundException.
+            set { _elements[key] = value ?? JsonNull.Instance; }
         }
 
         public override JsonElement DeepCopy()
@@ -146,12 +147,14 @@ namespace PelviVio.Core.Data.Serialization
 
         public override bool Equals(object obj)
         {
-            return obj == this || (obj is JsonObject && ((JsonObject)obj)._elements.Equals(_elements));
+            return obj == this || (obj is JsonObject other && other._elements.Count == _elements.Count &&
+                _elements.All(p => other._elements.TryGetValue(p.Key, out JsonElement e) && object.Equals(e, p.Value)));
         }
 
         public override int GetHashCode()
         {
-            return _elements.GetHashCode();
+            // Keys alone, so objects that Equals matches hash alike.
+            return _elements.Keys.Aggregate(_elements.Count, (h, k) => h ^ k.GetHashCode());
         }
     }
 }

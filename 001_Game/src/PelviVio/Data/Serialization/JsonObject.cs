@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace PelviVio.Data.Serialization
@@ -41,8 +42,7 @@ namespace PelviVio.Data.Serialization
 			foreach (KeyValuePair<String, JsonElement> item in keyCollection)
 			{
 				// Each value is deep-copied, so later changes to the source pairs do not reach
-				// this object. A duplicate key throws ArgumentException, and a null value throws
-				// NullReferenceException.
+				// this object. A duplicate key throws ArgumentException.
 				_elements.Add(item.Key, item.Value.DeepCopy());
 			}
 		}
@@ -156,8 +156,9 @@ namespace PelviVio.Data.Serialization
 			}
 			set
 			{
-				// This adds or replaces the entry and stores the given element without copying it.
-				_elements[key] = value;
+				// This adds or replaces the entry and stores the given element without copying it;
+				// null is stored as JSON null.
+				_elements[key] = value ?? JsonNull.Instance;
 			}
 		}
 		
@@ -177,7 +178,7 @@ namespace PelviVio.Data.Serialization
 		public void Add(KeyValuePair<String, JsonElement> item)
 		{
 			// Unlike the copying constructor, the element is stored without being copied.
-			_elements.Add(item.Key, item.Value);
+			_elements.Add(item.Key, item.Value ?? JsonNull.Instance);
 		}
 
 		/// <summary>
@@ -218,12 +219,12 @@ namespace PelviVio.Data.Serialization
 		}
 
 		/// <summary>
-		/// Removes the item with the specified key from the JsonObject.
+		/// Removes the specified key/value pair from the JsonObject.
 		/// </summary>
 		public Boolean Remove(KeyValuePair<String, JsonElement> item)
 		{
-			// Only the key is matched; the value in the pair is never compared.
-			return _elements.Remove(item.Key);
+			// The pair is removed only when Contains matches it, key and element.
+			return Contains(item) && _elements.Remove(item.Key);
 		}
 
 		/// <summary>
@@ -239,7 +240,7 @@ namespace PelviVio.Data.Serialization
 		/// </summary>
 		public void Add(String key, JsonElement value)
 		{
-			_elements.Add(key, value);
+			_elements.Add(key, value ?? JsonNull.Instance);
 		}
 
 		/// <summary>
@@ -334,7 +335,8 @@ namespace PelviVio.Data.Serialization
 		/// </summary>
 		public override Boolean Equals(Object obj)
 		{
-			return obj == this || obj is JsonObject && ((JsonObject) obj)._elements.Equals(_elements);
+			return obj == this || obj is JsonObject other && other._elements.Count == _elements.Count &&
+				_elements.All(item => other._elements.TryGetValue(item.Key, out JsonElement element) && Object.Equals(element, item.Value));
 		}
 
 		/// <summary>
@@ -342,7 +344,8 @@ namespace PelviVio.Data.Serialization
 		/// </summary>
 		public override Int32 GetHashCode()
 		{
-			return _elements.GetHashCode();
+			// Keys alone, so objects that Equals matches hash alike.
+			return _elements.Keys.Aggregate(_elements.Count, (hash, key) => hash ^ key.GetHashCode());
 		}
 
 		/// <summary>
@@ -358,9 +361,8 @@ namespace PelviVio.Data.Serialization
 
 			foreach (KeyValuePair<String, JsonElement> item in _elements)
 			{
-				builder.Append("\"");
-				builder.Append(item.Key);
-				builder.Append("\":");
+				builder.Append(Json.Serialize(item.Key));
+				builder.Append(":");
 				// Appending an element calls its ToString, so nested objects serialize
 				// recursively.
 				builder.Append(item.Value);

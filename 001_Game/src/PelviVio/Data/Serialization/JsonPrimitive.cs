@@ -190,8 +190,8 @@ namespace PelviVio.Data.Serialization
 			}
 			else
 			{
-				// Null and unsupported values leave _value null; the As methods and ToString then
-				// throw NullReferenceException.
+				// Null and unsupported values leave _value null, which serializes as JSON null and
+				// reads as a null string.
 				_value = null;
 
 				Debug.LogWarning("Unable to store unsupported type as JsonPrimitive");
@@ -382,7 +382,7 @@ namespace PelviVio.Data.Serialization
 		/// </summary>
 		public override String AsString()
 		{
-			if (IsString)
+			if (IsString || _value == null)
 			{
 				return (String) _value;
 			}
@@ -398,14 +398,16 @@ namespace PelviVio.Data.Serialization
 		{
 			if (IsString)
 			{
-				return "\"" + _value.ToString() + "\"";
+				// The serializer escapes quotes, backslashes and control characters.
+				return Json.SerializeFromElement(this);
 			}
 			if (IsBoolean)
 			{
 				// The value is lowercased to give JSON true and false.
 				return _value.ToString().ToLower();
 			}
-			return _value.ToString();
+			// Numbers are written in the invariant culture in their round-trip form, and null as null.
+			return Json.SerializeFromElement(this);
 		}
 
 		#endregion
