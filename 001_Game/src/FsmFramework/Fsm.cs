@@ -34,12 +34,12 @@ namespace FsmFramework {
 			Post(new FsmEvent(this, signal));
 		}
 		
-		public void Post(FsmEvent hsmEvent) {
-			_eventQueue.Add(hsmEvent);
+		public void Post(FsmEvent fsmEvent) {
+			_eventQueue.Add(fsmEvent);
 			// Only the outermost Post drains the queue. A Post made from inside a handler is
 			// appended and handled afterwards, in order. If a handler throws, the failed event and
 			// those it posted are dropped, so the next Post drains again.
-			if (_eventQueue[0] == hsmEvent) {
+			if (_eventQueue[0] == fsmEvent) {
 				try {
 					while(_eventQueue.Count > 0) {
 						HandleEvent(_eventQueue[0]);
@@ -84,13 +84,13 @@ namespace FsmFramework {
 			return state;
 		}
 		
-		void HandleEvent(FsmEvent hsmEvent) {
+		void HandleEvent(FsmEvent fsmEvent) {
 			// Events posted before Start are dropped.
 			if(_activeState == null) return;
 				
-			var transition = _activeState.TransitionFindAndEvaluate(hsmEvent.Signal);
+			var transition = _activeState.TransitionFindAndEvaluate(fsmEvent.Signal);
 			if(transition != null) {
-				hsmEvent.Consume();
+				fsmEvent.Consume();
 				// With no target, the transition runs its action without exit or entry. With a
 				// target, the order is exit, action, then enter.
 				if(transition.Target != null) {

@@ -9,9 +9,9 @@ namespace FsmFramework {
 		protected FsmEvent() {}
 
 		public FsmEvent(Fsm caller): this(caller, 0) {}
-		public FsmEvent(Fsm caller, int signature) {
+		public FsmEvent(Fsm caller, int signal) {
 			Caller = caller;
-			_signal = signature;
+			_signal = signal;
 		}
 		
 		public Fsm Caller

@@ -508,7 +508,7 @@ namespace Game {
 			Debug.Log(string.Format("AppInit(lastInitTime:{0})", lastInitTime));
 			// The timestamp is taken before the request is sent, so data that changes while the
 			// call is in flight falls after the saved time and is fetched again on the next init.
-			var requstTime = System.DateTime.Now;
+			var requestTime = System.DateTime.Now;
 			var t = ParseCloud.CallFunctionAsync<Dictionary<string, object>>("app_init", Json.ObjectFromElement(jsonObject));
 			var endTime = Time.time + m_TimeOutTime;
 			while(!t.IsCompleted) {
@@ -537,7 +537,7 @@ namespace Game {
 				// Stored in milliseconds since SpinRecord._Epoch and sent back as last_time, so
 				// the next init asks only for changes after this point. A request started 2
 				// seconds after the epoch stores 2000.
-				PelviVio.Data.Data.SetLong("last_init_time", (long)(requstTime - SpinRecord._Epoch).TotalMilliseconds);
+				PelviVio.Data.Data.SetLong("last_init_time", (long)(requestTime - SpinRecord._Epoch).TotalMilliseconds);
 
 				// Reached only after every update above succeeds; an exception in any of them
 				// leaves the flag false and the time unsaved.

@@ -206,9 +206,9 @@ namespace Game
 				// AngelChoiceHandler. The names differ from the other pairs, so keep the three
 				// linked when renaming.
 				WireUpButtonEvent(m_AngelChoiceClicked, AngelChoiceHandler);
-				// DevilCoiceHandler raises DevilChoiceClicked. Renaming the method requires the
+				// DevilChoiceHandler raises DevilChoiceClicked. Renaming the method requires the
 				// same change in OnDestroy so the unwire still matches.
-				WireUpButtonEvent(m_DevilChoiceClicked, DevilCoiceHandler);
+				WireUpButtonEvent(m_DevilChoiceClicked, DevilChoiceHandler);
 				WireUpButtonEvent(m_FindAnotherTrigger, FindAnotherTriggerHandler);
 				WireUpButtonEvent(m_BackConvo, BackConvoHandler);
 				WireUpButtonEvent(m_BackError, BackErrorHandler);
@@ -250,7 +250,7 @@ namespace Game
 				UnwireButtonEvent(m_VoucherRedeemed, VoucherRedeemedHandler);
 				UnwireButtonEvent(m_Yes, YesHandler);
 				UnwireButtonEvent(m_AngelChoiceClicked, AngelChoiceHandler);
-				UnwireButtonEvent(m_DevilChoiceClicked, DevilCoiceHandler);
+				UnwireButtonEvent(m_DevilChoiceClicked, DevilChoiceHandler);
 				UnwireButtonEvent(m_FindAnotherTrigger, FindAnotherTriggerHandler);
 				UnwireButtonEvent(m_BackConvo, BackConvoHandler);
 				UnwireButtonEvent(m_BackError, BackErrorHandler);
@@ -522,7 +522,7 @@ namespace Game
 				}
 			}
 
-			private static void DevilCoiceHandler(object sender, EventArgs args)
+			private static void DevilChoiceHandler(object sender, EventArgs args)
 			{
 				if (DevilChoiceClicked != null) {
 					DevilChoiceClicked(sender, args);

@@ -533,7 +533,7 @@ public class Migration : MonoBehaviour
         {
             // Quote characters around the stored username are trimmed. The password is derived
             // from the trimmed name, so the same name always gets the same password.
-            var user = new ParseUser() { Username = rec.username.Trim('"'), Password = UserRecord.GeneratorPassword(rec.username.Trim('"')) };
+            var user = new ParseUser() { Username = rec.username.Trim('"'), Password = UserRecord.GeneratePassword(rec.username.Trim('"')) };
             savedRecords.Add(user);
         }
 

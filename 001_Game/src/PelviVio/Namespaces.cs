@@ -11,7 +11,6 @@ global using JsonObject = PelviVio.JsonObject;
 global using JsonPrimitive = PelviVio.Data.Serialization.JsonPrimitive;
 
 // Namespaces that files import but that hold nothing.
-namespace pelvivio.Core { }
 namespace PelviVio.Management { }
 namespace PelviVio.Shared.Interfaces { }
 namespace Game.Datacontrol { }

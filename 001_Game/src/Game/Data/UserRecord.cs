@@ -44,7 +44,7 @@ namespace Game.Data
 			return Hash ( SystemInfo.deviceUniqueIdentifier, _DEVICE_ID_SALT );
 		}
 
-        public static string GeneratorPassword(string username)
+        public static string GeneratePassword(string username)
         {
             return Hash(username, _PASSWORD_SALT);
         }

@@ -539,8 +539,8 @@ namespace Game.UI
         /// <summary>
         /// Sets the redeem state.
         /// </summary>
-        /// <param name="redeemSate">The redeem state to change to.</param>
-        public static void SetStateRedeem(UIStatesRedeem redeemSate)
+        /// <param name="redeemState">The redeem state to change to.</param>
+        public static void SetStateRedeem(UIStatesRedeem redeemState)
         {
             if (CurrentRedeem != null)
             {
@@ -551,8 +551,8 @@ namespace Game.UI
                 PreviousRedeemState = CurrentRedeemState;
             }
 
-            CurrentRedeem = Instance._redeemUIStates[redeemSate];
-            CurrentRedeemState = redeemSate;
+            CurrentRedeem = Instance._redeemUIStates[redeemState];
+            CurrentRedeemState = redeemState;
             CurrentRedeem.Enter();
             GameUIElements.RebuildPanels();
 
@@ -565,8 +565,8 @@ namespace Game.UI
         /// <summary>
         /// Sets the error state.
         /// </summary>
-        /// <param name="errorSate">The error state to change to.</param>
-        public static void SetStateError(UIStatesError errorSate)
+        /// <param name="errorState">The error state to change to.</param>
+        public static void SetStateError(UIStatesError errorState)
         {
             if (CurrentError != null)
             {
@@ -577,8 +577,8 @@ namespace Game.UI
                 PreviousErrorState = CurrentErrorState;
             }
 
-            CurrentError = Instance._errorUIStates[errorSate];
-            CurrentErrorState = errorSate;
+            CurrentError = Instance._errorUIStates[errorState];
+            CurrentErrorState = errorState;
             CurrentError.Enter();
             GameUIElements.RebuildPanels();
 

@@ -12,7 +12,7 @@ namespace Game.UI
 		public override void Enter()
 		{
 			GameUIEvents.MainMenuClicked += GameUIEventsOnMainMenuClicked;
-			GameUIEvents.RetryClicked += GameUIEventsOnFindAnotherTriggerClicked;
+			GameUIEvents.RetryClicked += GameUIEventsOnRetryClicked;
 
 			GameUIContainers.BackgroundRose.SetActive(true);
 			GameUIContainers.EnableGps.SetActive(true);
@@ -24,10 +24,10 @@ namespace Game.UI
 			GameUIContainers.EnableGps.SetActive(false);
 			
 			GameUIEvents.MainMenuClicked -= GameUIEventsOnMainMenuClicked;
-			GameUIEvents.RetryClicked -= GameUIEventsOnFindAnotherTriggerClicked;
+			GameUIEvents.RetryClicked -= GameUIEventsOnRetryClicked;
 		}
 		
-		private void GameUIEventsOnFindAnotherTriggerClicked(object sender, EventArgs eventArgs)
+		private void GameUIEventsOnRetryClicked(object sender, EventArgs eventArgs)
 		{
 			// The click does nothing while location is disabled on the device, and the screen
 			// stays open.

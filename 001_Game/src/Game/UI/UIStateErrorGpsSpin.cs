@@ -1,5 +1,5 @@
 using System;
-using pelvivio.Core;
+using PelviVio.Core;
 using Game.UI.Elements;
 using Game.Data;
 using Game.Interaction;

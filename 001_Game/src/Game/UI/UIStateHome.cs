@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using pelvivio.Core;
+using PelviVio.Core;
 using Game.UI.Elements;
 using Game.Data;
 using Game.Interaction;

@@ -1,4 +1,4 @@
-using pelvivio.Core;
+using PelviVio.Core;
 
 namespace Game.UI
 {

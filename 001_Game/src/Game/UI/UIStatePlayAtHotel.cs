@@ -1,5 +1,5 @@
 using System;
-using pelvivio.Core;
+using PelviVio.Core;
 using Game.UI.Elements;
 using Game.Data;
 using Game.Interaction;
@@ -12,7 +12,7 @@ namespace Game.UI
         public override void Enter()
         {
             GameUIEvents.MainMenuClicked += GameUIEventsOnMainMenuClicked;
-            GameUIEvents.RetryClicked += GameUIEventsOnFindAnotherTriggerClicked;
+            GameUIEvents.RetryClicked += GameUIEventsOnRetryClicked;
 
             GameUIContainers.BackgroundRose.SetActive(true);
             GameUIContainers.PlayAtHotel.SetActive(true);
@@ -24,10 +24,10 @@ namespace Game.UI
             GameUIContainers.PlayAtHotel.SetActive(false);
 
             GameUIEvents.MainMenuClicked -= GameUIEventsOnMainMenuClicked;
-            GameUIEvents.RetryClicked -= GameUIEventsOnFindAnotherTriggerClicked;
+            GameUIEvents.RetryClicked -= GameUIEventsOnRetryClicked;
         }
 
-        private void GameUIEventsOnFindAnotherTriggerClicked(object sender, EventArgs eventArgs)
+        private void GameUIEventsOnRetryClicked(object sender, EventArgs eventArgs)
         {
             if(!LocationController.IsEnabled || !LocationController.IsActive)
             {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using pelvivio.Core;
+using PelviVio.Core;
 using UnityEngine;
 using Game.Data;
 using Game.UI.Elements;

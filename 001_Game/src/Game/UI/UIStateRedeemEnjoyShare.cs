@@ -1,5 +1,5 @@
 using System;
-using pelvivio.Core;
+using PelviVio.Core;
 
 namespace Game.UI
 {

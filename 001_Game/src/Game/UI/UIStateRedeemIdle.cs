@@ -1,4 +1,4 @@
-using pelvivio.Core;
+using PelviVio.Core;
 using Game.UI.Elements;
 using Game.Data;
 using Game.Interaction;

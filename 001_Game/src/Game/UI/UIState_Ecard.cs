@@ -98,15 +98,15 @@ namespace Game.UI
 
 		private void GameUIEventsOnGalleryClicked(object sender, EventArgs eventArgs)
 		{
-			EtceteraAndroidManager.albumChooserSucceededEvent += AblumPickerSuccessHandler;
-			EtceteraAndroidManager.albumChooserCancelledEvent += AblumPickerFailureHandler;
+			EtceteraAndroidManager.albumChooserSucceededEvent += AlbumPickerSuccessHandler;
+			EtceteraAndroidManager.albumChooserCancelledEvent += AlbumPickerFailureHandler;
 			try
 			{
 				EtceteraAndroid.promptForPictureFromAlbum(0, 0, "image.jpg");
 			}
 			catch (Exception)
 			{
-				AblumPickerFailureHandler();
+				AlbumPickerFailureHandler();
 			}
 		}
 
@@ -125,10 +125,10 @@ namespace Game.UI
 			GameUIState.SetStateMain(UIStatesMain.EcardBuild);
 		}
 		
-		private void AblumPickerSuccessHandler(string path, Texture2D image)
+		private void AlbumPickerSuccessHandler(string path, Texture2D image)
 		{
-			EtceteraAndroidManager.albumChooserSucceededEvent -= AblumPickerSuccessHandler;
-			EtceteraAndroidManager.albumChooserCancelledEvent -= AblumPickerFailureHandler;
+			EtceteraAndroidManager.albumChooserSucceededEvent -= AlbumPickerSuccessHandler;
+			EtceteraAndroidManager.albumChooserCancelledEvent -= AlbumPickerFailureHandler;
 			
 			var scale = 768f / image.height;
 			EtceteraAndroid.scaleImageAtPath(path, scale);
@@ -144,10 +144,10 @@ namespace Game.UI
 			EtceteraAndroidManager.photoChooserCancelledEvent -= PhotoPickerFailureHandler;
 		}
 
-		private void AblumPickerFailureHandler()
+		private void AlbumPickerFailureHandler()
 		{
-			EtceteraAndroidManager.albumChooserSucceededEvent -= AblumPickerSuccessHandler;
-			EtceteraAndroidManager.albumChooserCancelledEvent -= AblumPickerFailureHandler;
+			EtceteraAndroidManager.albumChooserSucceededEvent -= AlbumPickerSuccessHandler;
+			EtceteraAndroidManager.albumChooserCancelledEvent -= AlbumPickerFailureHandler;
 		}
 	}
 

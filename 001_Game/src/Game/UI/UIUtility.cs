@@ -110,31 +110,31 @@ namespace Game.UI
       }
     }
 
-    public static void AjustLeftAlignedTransformPosition( Transform transform, float originalPosition )
+    public static void AdjustLeftAlignedTransformPosition( Transform transform, float originalPosition )
     {
       // Left-aligned items move by half the difference because the width grows equally on both
       // sides. A width gain of 200 moves them 100 to the left.
       transform.SetLocalPositionX(originalPosition - PixelWidthDifference/2);
     }
-    public static void AjustRightAlignedContainedTransformPosition( Transform transform, float originalPosition )
+    public static void AdjustRightAlignedContainedTransformPosition( Transform transform, float originalPosition )
     {
       // Items inside a container that grows by the full difference move by the full amount.
       transform.SetLocalPositionX(originalPosition + PixelWidthDifference);
     }
-    public static void AjustRightAlignedTransformPosition( Transform transform, float originalPosition )
+    public static void AdjustRightAlignedTransformPosition( Transform transform, float originalPosition )
     {
       transform.SetLocalPositionX(originalPosition + PixelWidthDifference/2);
     }
-    public static void AjustTransformScale( Transform transform, float originalScale )
+    public static void AdjustTransformScale( Transform transform, float originalScale )
     {
       transform.SetLocalScaleX(originalScale + PixelWidthDifference);
     }
 
-    public static void AjustLabelLineWidth( UILabel label, int originalWidth )
+    public static void AdjustLabelLineWidth( UILabel label, int originalWidth )
     {
       label.lineWidth = originalWidth + PixelWidthDifference;
     }
-    public static void AjustLabelLineWidthHalf( UILabel label, int originalWidth )
+    public static void AdjustLabelLineWidthHalf( UILabel label, int originalWidth )
     {
       // The half difference is truncated toward zero, so 201 adds 100.
       label.lineWidth = originalWidth + (int)(PixelWidthDifference*0.5f);

@@ -330,13 +330,13 @@ namespace Game.UI.Elements
 
             // Picks randomly among labels showing the prize name, ignoring case; with none showing
             // it, the wheel stops at the first label's place.
-            var unluckyLabels = _labels.Where(l => l.text.ToLower() == prizeInfo.name.ToLower()).ToList();
-            UILabel unluckyLabel = unluckyLabels.Count == 0 ? null : unluckyLabels[UnityEngine.Random.Range(0, unluckyLabels.Count())];
+            var prizeLabels = _labels.Where(l => l.text.ToLower() == prizeInfo.name.ToLower()).ToList();
+            UILabel prizeLabel = prizeLabels.Count == 0 ? null : prizeLabels[UnityEngine.Random.Range(0, prizeLabels.Count())];
 
             float rotationIncrement = 360.0f / _labels.Count;
             for(int i = 0; i < _labels.Count; i++)
             {
-                if(_labels[i] == unluckyLabel) { break; }
+                if(_labels[i] == prizeLabel) { break; }
 
                 // Each label before the target moves the stop angle back one slot, 15 degrees with
                 // 24 labels.

@@ -108,7 +108,7 @@ namespace LorlaZa.Data.Stackmob.Request
                                       Dictionary<string, string> responseHeaders, string responseBody
                     )
             {
-                string _responseBody = responseBody;
+                string forwardedBody = responseBody;
 
                 Debug.Log(string.Format("Value of responseStatusCode: {0}",responseStatusCode));
 
@@ -116,7 +116,7 @@ namespace LorlaZa.Data.Stackmob.Request
                 if (responseStatusCode == 404)
                 {
                     _callback.SetDone(requestVerb, requestURL, requestHeaders, requestBody,
-                                      responseStatusCode, responseHeaders, _responseBody);
+                                      responseStatusCode, responseHeaders, forwardedBody);
                     return;
                 }
  
@@ -155,7 +155,7 @@ namespace LorlaZa.Data.Stackmob.Request
                             JsonElement userElt = stackmobElt.AsJsonObject()["user"];
                             _session.LastUserNameLogin =
                                     userElt.AsJsonObject()[_session.UserIdName].AsString();
-                            _responseBody = Json.SerializeFromElement(userElt);
+                            forwardedBody = Json.SerializeFromElement(userElt);
                         }
                         else
                         {
@@ -171,7 +171,7 @@ namespace LorlaZa.Data.Stackmob.Request
                 // Except for the early 404 return, the caller is notified exactly once here,
                 // whether or not tokens were stored.
                 _callback.SetDone(requestVerb, requestURL, requestHeaders, requestBody,
-                                  responseStatusCode, responseHeaders, _responseBody);
+                                  responseStatusCode, responseHeaders, forwardedBody);
             }
         }
     }
