@@ -738,7 +738,6 @@ public class ObjectFactory : MonoBehaviour
         }
 
         instance.BroadcastMessage( "OnSpawn", SendMessageOptions.DontRequireReceiver );
-;
         // Spawn prototype here!
         return instance.gameObject;
     }

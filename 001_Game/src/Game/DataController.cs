@@ -277,7 +277,7 @@ namespace Game {
 				{ "spin_id", spinID }
 			};
 
-			var spinRecord = null as SpinRecord;
+			SpinRecord spinRecord = null;
 			Debug.Log(string.Format("RedeemPrize(spinID: {0})", spinID));
 			// Parse completes the task on its own thread; the coroutine polls IsCompleted once per
 			// frame so the callback and UI changes stay on the main thread.
@@ -331,7 +331,7 @@ namespace Game {
 				{ "spin_id", spinID }
 			};
 
-			var spinRecord = null as SpinRecord;
+			SpinRecord spinRecord = null;
 			Debug.Log(string.Format("DoSpin(spinID: {0})", spinID));
 			var t = ParseCloud.CallFunctionAsync<Dictionary<string, object>>("do_spin", Json.ObjectFromElement(jsonObject));
 			var endTime = Time.time + m_TimeOutTime;
@@ -571,7 +571,7 @@ namespace Game {
 				{ "interaction_id", interactionID }
 			};
 
-			var record = null as SpinRecord;
+			SpinRecord record = null;
 			Debug.Log(string.Format("GetSpin(interaction_choice:{0}, interaction_id:{1})", (int)conversationChoice, interactionID));
 			var t = ParseCloud.CallFunctionAsync<Dictionary<string, object>>("get_spin", jsonObject);
 			var endTime = Time.time + m_TimeOutTime;
@@ -618,7 +618,7 @@ namespace Game {
 				{ "spin_id", record.spin_id }
 			};
 
-			var spinRecord = null as SpinRecord;
+			SpinRecord spinRecord = null;
 			Debug.Log(string.Format("GetSpin(spin_id:{0})", record.spin_id));
 			var t = ParseCloud.CallFunctionAsync<Dictionary<string, object>>("get_spin", jsonObject);
 			var endTime = Time.time + m_TimeOutTime;

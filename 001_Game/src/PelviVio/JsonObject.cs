@@ -37,7 +37,7 @@ namespace PelviVio {
         /// dictionary order.
         /// </summary>
         IEnumerator IEnumerable.GetEnumerator() {
-            return (IEnumerator)this.GetEnumerator();
+            return this.GetEnumerator();
         }
 
         public int Count {
@@ -82,7 +82,7 @@ namespace PelviVio {
         /// JsonElement reference reach the base version instead.
         /// </summary>
         public new IEnumerator<KeyValuePair<string, JsonElement>> GetEnumerator() {
-            return (IEnumerator<KeyValuePair<string, JsonElement>>)this._elements.GetEnumerator();
+            return this._elements.GetEnumerator();
         }
 
         public void Add(KeyValuePair<string, JsonElement> item) {
@@ -105,12 +105,12 @@ namespace PelviVio {
         /// IndexOutOfRangeException is thrown after some entries are already written.
         /// </summary>
         public void CopyTo(KeyValuePair<string, JsonElement>[] array, int arrayIndex) {
-            int l = 0;
+            int index = 0;
             foreach (KeyValuePair<string, JsonElement> current in this._elements) {
                 // Each value is deep-copied, so edits to the array entries do not reach this
                 // object.
-                array[arrayIndex + l] = new KeyValuePair<string, JsonElement>(current.Key, current.Value.DeepCopy());
-                ++l;
+                array[arrayIndex + index] = new KeyValuePair<string, JsonElement>(current.Key, current.Value.DeepCopy());
+                ++index;
             }
         }
 
@@ -143,35 +143,35 @@ namespace PelviVio {
         }
 
         public void Add(string key, bool value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, byte value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, char value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, float value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, double value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, short value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, int value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, long value) {
-            this._elements.Add(key, (JsonElement)new JsonPrimitive(value));
+            this._elements.Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, string value) {
@@ -671,15 +671,15 @@ namespace PelviVio {
             builder.Append("{");
             // Counts written entries so the comma goes between entries only. With two entries:
             // {"a":1,"b":2}. An empty object prints as {}.
-            int l = 0;
+            int index = 0;
             foreach (KeyValuePair<string, JsonElement> current in this._elements) {
                 builder.Append(Json.Serialize(current.Key));
                 builder.Append(":");
                 current.Value.Append(builder);
-                if (l != this._elements.Count - 1) {
+                if (index != this._elements.Count - 1) {
                     builder.Append(",");
                 }
-                ++l;
+                ++index;
             }
             builder.Append("}");
         }

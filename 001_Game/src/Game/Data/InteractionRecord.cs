@@ -27,8 +27,7 @@ namespace Game.Data
 		{
 			_Interactions = new Dictionary<string, InteractionRecord>();
 			_InteractionsByMarker = new Dictionary<int, List<InteractionRecord>>();
-			Predicate<InteractionRecord> eq = (sr) => true;
-			var recList = PelviVio.Data.Data.GetObjects<InteractionRecord>(eq);
+			var recList = PelviVio.Data.Data.GetObjects<InteractionRecord>(sr => true);
 			foreach (var sr in recList)
 			{
 				_Interactions.Add(sr.interaction_id, sr);

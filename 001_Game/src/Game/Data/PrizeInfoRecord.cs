@@ -17,8 +17,7 @@ namespace Game.Data
 		static PrizeInfoRecord()
 		{
 			_PrizeInfos = new Dictionary<string, PrizeInfoRecord> ();
-			Predicate<PrizeInfoRecord> eq = (sr) => true;
-			var recList = PelviVio.Data.Data.GetObjects<PrizeInfoRecord> ( eq );
+			var recList = PelviVio.Data.Data.GetObjects<PrizeInfoRecord> ( sr => true );
 			foreach (var sr in recList)
 			{
 				_PrizeInfos.Add ( sr.prize_info_id, sr );

@@ -28,8 +28,7 @@ namespace Game.Data
 		static SpinRecord()
 		{
 			_Spins = new Dictionary<string, SpinRecord> ();
-			Predicate<SpinRecord> eq = (sr) => true;
-			var recList = PelviVio.Data.Data.GetObjects<SpinRecord> ( eq );
+			var recList = PelviVio.Data.Data.GetObjects<SpinRecord> ( sr => true );
 			foreach (var sr in recList)
 			{
 				_Spins.Add ( sr.spin_id, sr );
@@ -51,7 +50,7 @@ namespace Game.Data
 			}
 			else {
 				createddate = obj["createddate"].AsLong();
-				createdAt = (_Epoch + TimeSpan.FromMilliseconds((double)createddate)).ToLongDateString();
+				createdAt = (_Epoch + TimeSpan.FromMilliseconds(createddate)).ToLongDateString();
 			}
 			sm_owner = obj["sm_owner"].AsString();
 		}
@@ -76,9 +75,9 @@ namespace Game.Data
 		public InteractionRecord Interaction { get { return InteractionRecord.GetInteraction(interaction); } }
 		public PrizeInfoRecord[] Prizes { get { return PrizeInfoRecord.GetPrizeInfos(prizes); } }
 		
-		public DateTime SpinTime { get { return _Epoch + TimeSpan.FromMilliseconds((double)spin_time); } }
-		public DateTime RedeemTime { get { return _Epoch + TimeSpan.FromMilliseconds((double)redeem_time); } }
-		public DateTime CreatedDate { get { return _Epoch + TimeSpan.FromMilliseconds((double)createddate); } }
+		public DateTime SpinTime { get { return _Epoch + TimeSpan.FromMilliseconds(spin_time); } }
+		public DateTime RedeemTime { get { return _Epoch + TimeSpan.FromMilliseconds(redeem_time); } }
+		public DateTime CreatedDate { get { return _Epoch + TimeSpan.FromMilliseconds(createddate); } }
 		
 		public SpinStatus Status {
 			get

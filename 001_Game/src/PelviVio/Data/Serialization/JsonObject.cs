@@ -325,9 +325,9 @@ namespace PelviVio.Data.Serialization
 		/// </summary>
 		public override JsonElement DeepCopy()
 		{
-			// The cast selects the copying constructor. Nested objects are rebuilt, while
-			// primitives are shared because their DeepCopy returns themselves.
-			return new JsonObject((ICollection<KeyValuePair<String, JsonElement>>) this);
+			// The copying constructor rebuilds nested objects, while primitives are shared because
+			// their DeepCopy returns themselves.
+			return new JsonObject(this);
 		}
 		
 		/// <summary>

@@ -131,7 +131,7 @@ namespace LorlaZa.Data.Stackmob.Request
                     // - Set the tokens in the session
                     // - Extract the user object (if one was included in the response)
                     if (rootObj.TryGetValue("access_token", out tokenElt) && tokenElt.IsJsonPrimitive &&
-                        tokenElt.AsJsonPrimitive().AsJsonPrimitive().IsString &&
+                        tokenElt.AsJsonPrimitive().IsString &&
                         rootObj.TryGetValue("mac_key", out secretElt) && secretElt.IsJsonPrimitive &&
                         secretElt.AsJsonPrimitive().IsString &&
                         rootObj.TryGetValue("expires_in", out expiresElt) && expiresElt.IsJsonPrimitive &&
