@@ -16,13 +16,13 @@ namespace Game.UI.Elements
 
 			if(m_HalfSize)
 			{
-				// Widens the box by the screen width beyond a 1366-pixel half reference, keeping
-				// the authored margin; a full-width box uses a 2732 reference.
-				_roundedBox.size.x = UIUtility.ScreenPixelWidth * 0.5f - (1366 - _roundedBox.size.x);	
+				// Widens the box by the screen width beyond half the design width, keeping the
+				// authored margin; a full-width box uses the whole design width.
+				_roundedBox.size.x = UIUtility.ScreenPixelWidth * 0.5f - (UIUtility.DesignScreenPixelWidth * 0.5f - _roundedBox.size.x);	
 			}
 			else
 			{
-				_roundedBox.size.x = UIUtility.ScreenPixelWidth - (2732 - _roundedBox.size.x);	
+				_roundedBox.size.x = UIUtility.ScreenPixelWidth - (UIUtility.DesignScreenPixelWidth - _roundedBox.size.x);	
 			}
         }
     }
