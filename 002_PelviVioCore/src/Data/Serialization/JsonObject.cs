@@ -96,29 +96,29 @@ namespace PelviVio.Core.Data.Serialization
 
         public void Add(string key, bool value)
         {
-            // The cast sends the call to the JsonElement overload, which wraps the value in a
-            // primitive. A duplicate key throws.
-            Add(key, (JsonElement)new JsonPrimitive(value));
+            // Goes to the JsonElement overload with the value wrapped in a primitive. A duplicate
+            // key throws.
+            Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, char value)
         {
-            Add(key, (JsonElement)new JsonPrimitive(value));
+            Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, float value)
         {
-            Add(key, (JsonElement)new JsonPrimitive(value));
+            Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, int value)
         {
-            Add(key, (JsonElement)new JsonPrimitive(value));
+            Add(key, new JsonPrimitive(value));
         }
 
         public void Add(string key, string value)
         {
-            Add(key, (JsonElement)new JsonPrimitive(value));
+            Add(key, new JsonPrimitive(value));
         }
 
         public bool Remove(string key)
