@@ -19,14 +19,14 @@ class Haversine
 
         // The radius sets the unit: 3960 gives miles, and any other DistanceType gives kilometres
         // from 6371.
-        double df_R = (type == DistanceType.Miles) ? 3960 : 6371;
+        double radius = (type == DistanceType.Miles) ? 3960 : 6371;
         double dlat = ToRadian(pos2.latitude - pos1.latitude);
         double dlon = ToRadian(pos2.longitude - pos1.longitude);
         double a = (Math.Sin(dlat / 2) * Math.Sin(dlat / 2)) + Math.Cos(ToRadian(pos1.latitude)) * Math.Cos(ToRadian(pos2.latitude)) * (Math.Sin(dlon / 2) * Math.Sin(dlon / 2));
         // Clamping keeps rounding from pushing sqrt(a) past 1, which would make Asin return NaN.
         // For points 1° of latitude apart, c ≈ 0.01745 and d ≈ 111.2 km.
         double c = 2 * Math.Asin(Math.Min(1, Math.Sqrt(a)));
-        double d = df_R * c;
+        double d = radius * c;
 
         // KM = 6371 * c
         // Miles = 3960 * c

@@ -437,7 +437,7 @@ public class ObjectFactory : MonoBehaviour
 
         // Attempt to retrieve the prototype from the hash first.
 
-        ObjectFactoryPrototype pres=null;
+        ObjectFactoryPrototype newPrototype=null;
         // The dictionary is created lazily so a GameObject-based spawn works even before any Awake
         // has run.
         if (prototypes == null) prototypes = new Dictionary<string, ObjectFactoryPrototype>();
@@ -453,17 +453,17 @@ public class ObjectFactory : MonoBehaviour
         }
 
         // Otherwise, instantiate a new Prototype from the passed in game object and save it for later use.
-        pres = new ObjectFactoryPrototype( prototypeGameObject ); 
+        newPrototype = new ObjectFactoryPrototype( prototypeGameObject ); 
 
         // instance here is the static factory field, so it must exist before the list is added to.
         if (!Validate()) return null;
         if (instance.factoryPrototypes ==null)
         		instance.factoryPrototypes = new List<ObjectFactoryPrototype>();
-        instance.factoryPrototypes.Add( pres );
+        instance.factoryPrototypes.Add( newPrototype );
         // A different prototype with the same name is replaced, so the name spawns this one.
-        prototypes[ prototypeGameObject.name ] = pres;
+        prototypes[ prototypeGameObject.name ] = newPrototype;
 
-        return SpawnBase( pres );
+        return SpawnBase( newPrototype );
     }
 
     /// <summary>

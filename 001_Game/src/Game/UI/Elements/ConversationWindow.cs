@@ -66,16 +66,16 @@ namespace Game.UI.Elements {
 			
 			for(int i = 0; i < items.Length; i++)
 			{
-				GameObject temp = Instantiate(_Instance.m_PipPrefab) as GameObject;
+				GameObject pipObject = Instantiate(_Instance.m_PipPrefab) as GameObject;
 				
 				// Setting transform.parent keeps world scale and changes localScale, so the
 				// prefab's scale is saved and restored.
-				Vector3 tempScale = temp.transform.localScale;
-				temp.transform.parent = _Instance.m_PipContainer.transform;
-				temp.transform.localPosition = new Vector3(xStart, 0.0f, 0.0f);
-				temp.transform.localScale = tempScale;
+				Vector3 prefabScale = pipObject.transform.localScale;
+				pipObject.transform.parent = _Instance.m_PipContainer.transform;
+				pipObject.transform.localPosition = new Vector3(xStart, 0.0f, 0.0f);
+				pipObject.transform.localScale = prefabScale;
 				
-				var pip = temp.GetComponent<ConversationPip>();
+				var pip = pipObject.GetComponent<ConversationPip>();
 				pip.Initialize(items[i].TalkingCharacter);
 				_Pips.Add(pip);
 				

@@ -24,13 +24,13 @@ namespace Game.UI.Elements
 			
 			foreach(DebugOption debugOption in DebugOption.GetOptions())
 			{
-				var temp = Instantiate(m_DebugOptionPrefab) as GameObject;
-				temp.transform.parent = m_UIGrid.transform;
+				var row = Instantiate(m_DebugOptionPrefab) as GameObject;
+				row.transform.parent = m_UIGrid.transform;
 				// Resets scale after reparenting. The position set here is replaced by Reposition.
-				temp.transform.localScale = Vector3.one;
-				temp.transform.localPosition = Vector3.one;
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.one;
 				
-				var debugOptionBehaviour = temp.GetComponent<DebugOptionBehaviour>();
+				var debugOptionBehaviour = row.GetComponent<DebugOptionBehaviour>();
 				
 				debugOptionBehaviour.Initialize(debugOption);
 			}

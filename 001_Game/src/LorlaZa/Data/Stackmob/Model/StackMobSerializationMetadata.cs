@@ -60,8 +60,7 @@ namespace LorlaZa.Data.Stackmob.Model
             {
                 // Skips every type that StackMobModel can be assigned to, which includes
                 // StackMobModel itself and object.
-                var baseClassFields = parentClass.IsAssignableFrom(typeof(StackMobModel));
-                if (baseClassFields) continue; // do not include metadata about base class fields
+                if (parentClass.IsAssignableFrom(typeof(StackMobModel))) continue; // do not include metadata about base class fields
 
                 var fields = parentClass.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 foreach (var f in fields)
